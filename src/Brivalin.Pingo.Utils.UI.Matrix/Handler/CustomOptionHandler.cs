@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using DevExpress.XtraBars;
+
+namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
+{
+    public class CustomOptionHandler
+    {
+        private Matrix matrix;
+        private int originIconCount;
+        List<BarItemLink> linkList;
+        List<LinkPersistInfo> infoList;
+        public CustomOptionHandler(Matrix m)
+        {
+            this.matrix = m;
+            this.linkList = new List<BarItemLink>();
+            this.infoList = new List<LinkPersistInfo>();
+        }
+        internal void InitCustomOption()
+        {
+            linkList.Clear();
+            infoList.Clear();
+            if (this.matrix.MatrixObject.Option != null)
+            {
+                this.matrix.MatrixObject.Option.Matrix = this.matrix;
+                //registor icons
+                if (this.matrix.MatrixObject.Option.Icons != null)
+                {
+                    this.originIconCount = this.matrix.ImageCollection.Images.Count;
+                    foreach (System.Drawing.Image image in this.matrix.MatrixObject.Option.Icons)
+                    {
+                        this.matrix.ImageCollection.Images.Add(image);
+                    }
+                }
+                //registor bar items
+                if (this.matrix.MatrixObject.Option.CustomBarItems != null)
+                {
+                    BarItemLink blk = this.matrix.MenuItemHandler.BarLinkByName("templateMenu");
+                    int firstIndex = 0;
+                    foreach (BarItem item in this.matrix.MatrixObject.Option.CustomBarItems)
+                    {
+                        this.matrix.BarManager.Items.Add(item);
+                        BarItemLink link = this.matrix.ToolBar.ItemLinks.Insert(blk, item);
+                        linkList.Add(link);
+                        if (item.ImageIndex != -1)
+                        {
+                            item.ImageIndex += this.originIconCount;
+                        }
+                        int index = this.matrix.ToolBar.ItemLinks.IndexOf(link);
+                        infoList.Add(this.matrix.ToolBar.LinksPersistInfo[index]);
+                        if (firstIndex == 0)
+                        {
+                            this.matrix.ToolBar.LinksPersistInfo[index].BeginGroup = true;
+                        }
+                        firstIndex++;
+                    }
+                }
+                //registor operations
+                this.matrix.MatrixObject.Option.RegistorOperation();
+            }
+        }
+        internal void Clear()
+        {
+            if (this.matrix.MatrixObject.Option != null)
+            {
+                Console.WriteLine(this.matrix.ToolBar.ItemLinks.Count.ToString() + ":" + this.matrix.ToolBar.LinksPersistInfo.Count.ToString());
+                foreach (LinkPersistInfo item1 in this.infoList)
+                {
+                    this.matrix.ToolBar.LinksPersistInfo.Remove(item1);
+                    item1.Link.Dispose();
+                    Console.WriteLine("dispose item: " + item1.Item.Caption);
+                }
+                this.matrix.MatrixObject.Option.Dispose();
+            }
+            while (this.matrix.ImageCollection.Images.Count > this.originIconCount)
+            {
+                this.matrix.ImageCollection.Images.RemoveAt(this.matrix.ImageCollection.Images.Count - 1);
+            }
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+
+namespace Brivalin.Pingo.Utils.UI.Matrix.InsertColumn
+{
+    public abstract class ColumnOperation
+    {
+        public abstract string Name { get;}
+        public virtual bool Visible
+        {
+            get
+            {
+                return false;
+            }
+        }
+        public abstract bool DynamicArgument { get;}
+        public abstract int ArgumentCount { get;}
+        public abstract object Operation(Object[] args);
+        public double[] ParseArgs(object[] args)
+        {
+            double[] dass = new double[args.Length];
+            for (int i = 0; i < dass.Length; i++)
+            {
+                try
+                {
+                    dass[i] = double.Parse(args[i]?.ToString() ?? "");
+                }
+                catch
+                {
+                }
+            }
+            return dass;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Brivalin.Pingo.Utils.UI.Matrix.Object
+{
+	public enum FieldMapType
+	{
+		Value,
+		ADBChoices
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Brivalin.Pingo.Utils.UI.Matrix.Object
+{
+	public enum StytleType
+	{
+		Row,
+		Cel,
+		Colum
+	}
+}

@@ -14,7 +14,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.InsertColumn
         }
         public abstract bool DynamicArgument { get;}
         public abstract int ArgumentCount { get;}
-        public abstract object Operation(Object[] args);
+        public abstract object Operation(object[] args);
         public double[] ParseArgs(object[] args)
         {
             double[] dass = new double[args.Length];

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Brivalin.Pingo.Utils.UI.Matrix.Object;
 using DevExpress.XtraBars;
-using Brivalin.Pingo.Utils.UI.Matrix.Localization;
 
 namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 

@@ -283,7 +283,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                     }
                 case ViewType.EditSelect:
                     {
-                        edit = new ComboBoxEdit();
+                        edit = new CommonBoxEx();
                         break;
                     }
             }

@@ -79,7 +79,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Object
         public bool ShowInColumns
         {
             get { return _ShowInColumns; }
-            set { visible = value; }
+            set { _ShowInColumns = value; }
         }
         int index=-1;
         [XmlAttribute]

@@ -35,18 +35,18 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Utils
 
         public static String FindDll(String dllName)
         {
-            String name = "./bin/" + dllName + ".dll";
+            String name = "/bin/" + dllName + ".dll";
             if (System.IO.File.Exists(Application.StartupPath + name))
             {
                 return name;
             }
 
-            name = "./plugin/" + dllName + ".dll";
+            name = "/plugin/" + dllName + ".dll";
             if (System.IO.File.Exists(Application.StartupPath + name))
             {
                 return name;
             }
-            return dllName + ".dll";
+            return "/" + dllName + ".dll";
         }
 
         /// <summary>

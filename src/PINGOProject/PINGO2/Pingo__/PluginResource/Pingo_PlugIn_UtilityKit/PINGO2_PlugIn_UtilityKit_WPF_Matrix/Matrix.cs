@@ -124,6 +124,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
         {
             Brivalin.Pingo.Utils.UI.Matrix.Object.MatrixStyle ms = new Brivalin.Pingo.Utils.UI.Matrix.Object.MatrixStyle();
             m_FormatObject = new Brivalin.Common.Format.FormatObject();
+            m_FormatObject.AddFormatListener(this);
             try
             {
                 LanguageHandler lh = Brivalin.Frame.Controller.HandlerController.GetHandler("LanguageHandler") as LanguageHandler;
@@ -158,8 +159,8 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                 menuItemHandler.Registor("exportButton", tbiExport, toolbar.LinksPersistInfo[2]);
                 menuItemHandler.Registor("popupButton", tbiPopup, toolbar.LinksPersistInfo[3]);
                 menuItemHandler.Registor("templateMenu", tbsTemplates, toolbar.LinksPersistInfo[4]);
-                menuItemHandler.Registor("styleMenu", tbsStyle, toolbar.LinksPersistInfo[5]);
-                menuItemHandler.Registor("theFirst200Button", tbiFirst, toolbar.LinksPersistInfo[6]);
+                menuItemHandler.Registor("styleMenu", tbsStyle, toolbar.LinksPersistInfo[6]);
+                menuItemHandler.Registor("theFirst200Button", tbiFirst, toolbar.LinksPersistInfo[5]);
 
                 this.dataHandler = new DataHandler(this);
                 this.mqDataSource = new MQDataSource(this.dataHandler);
@@ -189,6 +190,8 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             {
 
                 columnsHandler.SetTableColumsParam(m_TableColumsParams);
+                columnsHandler.SetTableFormatParam(m_TableFormatParams);
+                if (toolbarVisable >= 0) toolbar.Visible = toolbarVisable == 1;
 
             }
             catch (Exception ex)
@@ -506,6 +509,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
 
         private void ShowStyle_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
+            SetFormat(null);
         }
 
         private void gridView1_EndGrouping(object sender, EventArgs e)
@@ -1059,6 +1063,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             try
             {
                 set.ChageCellStytle(e);
+                ChageRowCellStytle(e);
             }
             catch (Exception ex)
             {

@@ -5,7 +5,7 @@
 // Ani string:
 //     ani       := header ( '|' component )*
 //     header    := fields              (may be empty: a message without header starts with '|')
-//     component := fields              (every '|'-separated part after the header is one component)
+//     component := fields              (every non-empty '|'-separated part after the header is one component)
 //     fields    := field ( ';' field )*
 //     field     := NAME '=' value      (the first unescaped '=' separates name and value)
 //   A backslash takes the next character literally (\\ \| \; \=), and \n, \r stand for line breaks.
@@ -183,6 +183,10 @@ namespace Ats.Message
             HeaderFields.AddRange(parts[0]);
             for (int i = 1; i < parts.Count; i++)
             {
+                if (parts[i].Count == 0)
+                {
+                    continue;
+                }
                 FeedComponent comp = AddComponent();
                 comp.Fields.AddRange(parts[i]);
             }

@@ -190,8 +190,6 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             {
 
                 columnsHandler.SetTableColumsParam(m_TableColumsParams);
-                columnsHandler.SetTableFormatParam(m_TableFormatParams);
-                if (toolbarVisable >= 0) toolbar.Visible = toolbarVisable == 1;
 
             }
             catch (Exception ex)
@@ -202,6 +200,8 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             GridView.EndGrouping += new EventHandler(gridView1_EndGrouping);
             Brivalin.Frame.Utils.ThemeAndMainColor.ThemeChanged += new EventHandler<Brivalin.Frame.Utils.StyleEventArgs>(ThemeAndMainColor_ThemeChanged);
             ThemeAndMainColor_ThemeChanged(null, null);
+            columnsHandler.SetTableFormatParam(m_TableFormatParams);
+            if (toolbarVisable >= 0) toolbar.Visible = toolbarVisable == 1;
             set = new Utils.ColumColorSet(this.matrixObject.Name);
         }
      

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress.XtraEditors.Repository (RepositoryItem, RepositoryItemComboBox) and the combo's
-// item collection and text-edit style: plain holders that tell their editor when their items change.
+// item collection: plain holders that tell their editor when their items change.
 using System;
 using System.Collections.Generic;
 using DevExpress.Utils;
@@ -7,8 +7,6 @@ using DevExpress.XtraEditors.Controls;
 
 namespace DevExpress.XtraEditors.Controls
 {
-    public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
-
     public class ComboBoxItemCollection : IEnumerable<object>
     {
         private readonly List<object> items = new List<object>();

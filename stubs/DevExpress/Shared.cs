@@ -27,7 +27,7 @@ namespace DevExpress.Utils
     {
         public Color ForeColor { get; set; } = Color.Empty;
         public Color BackColor { get; set; } = Color.Empty;
-        public Font Font { get; set; } = Control.DefaultFont;
+        public Font Font { get; set; } = System.Windows.Forms.Control.DefaultFont;
         public TextOptions TextOptions { get; } = new TextOptions();
         public AppearanceOptions Options { get; } = new AppearanceOptions();
 
@@ -39,11 +39,6 @@ namespace DevExpress.Utils
             TextOptions.HAlignment = source.TextOptions.HAlignment;
             TextOptions.VAlignment = source.TextOptions.VAlignment;
         }
-    }
-
-    internal static class Control
-    {
-        internal static Font DefaultFont { get { return System.Windows.Forms.Control.DefaultFont; } }
     }
 }
 

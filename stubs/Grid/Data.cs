@@ -1,0 +1,7 @@
+// Stand-in for DevExpress.Data (ColumnSortOrder, SummaryItemType): the enums the grid and the XML config use.
+namespace DevExpress.Data
+{
+    public enum ColumnSortOrder { None, Ascending, Descending }
+
+    public enum SummaryItemType { Sum, Min, Max, Count, Average, Custom, None }
+}

@@ -137,15 +137,29 @@ namespace DevExpress.XtraEditors
     {
         private readonly Button popupButton;
         private Popup.PopupBaseForm popupForm;
+        private OutsideClickFilter outsideClickFilter;
 
         public PopupBaseEdit()
         {
             popupButton = new Button();
-            popupButton.Text = "\u25BC";
+            popupButton.Paint += delegate(object sender, PaintEventArgs e)
+            {
+                ControlPaint.DrawComboButton(e.Graphics, popupButton.ClientRectangle, ButtonState.Normal);
+            };
             popupButton.Dock = DockStyle.Right;
             popupButton.Width = 20;
             popupButton.TabStop = false;
-            popupButton.Click += delegate { ShowPopup(); };
+            popupButton.Click += delegate
+            {
+                if (IsPopupOpen)
+                {
+                    ClosePopup();
+                }
+                else
+                {
+                    ShowPopup();
+                }
+            };
             Controls.Add(popupButton);
             Editor.BringToFront();
         }
@@ -188,13 +202,52 @@ namespace DevExpress.XtraEditors
                 form.Show();
             }
             form.Activate();
+            if (outsideClickFilter == null)
+            {
+                outsideClickFilter = new OutsideClickFilter(this);
+                Application.AddMessageFilter(outsideClickFilter);
+            }
         }
 
         public virtual void ClosePopup()
         {
+            if (outsideClickFilter != null)
+            {
+                Application.RemoveMessageFilter(outsideClickFilter);
+                outsideClickFilter = null;
+            }
             if (popupForm != null && popupForm.Visible)
             {
                 popupForm.Hide();
+            }
+        }
+
+        /// <summary>Closes the popup when the mouse is pressed on a window outside it (and outside the drop-down button).</summary>
+        private class OutsideClickFilter : IMessageFilter
+        {
+            private const int WM_LBUTTONDOWN = 0x0201;
+            private const int WM_RBUTTONDOWN = 0x0204;
+            private const int WM_NCLBUTTONDOWN = 0x00A1;
+            private readonly PopupBaseEdit edit;
+
+            public OutsideClickFilter(PopupBaseEdit edit)
+            {
+                this.edit = edit;
+            }
+
+            public bool PreFilterMessage(ref Message m)
+            {
+                if (m.Msg != WM_LBUTTONDOWN && m.Msg != WM_RBUTTONDOWN && m.Msg != WM_NCLBUTTONDOWN)
+                {
+                    return false;
+                }
+                Control c = Control.FromChildHandle(m.HWnd);
+                if (c != null && c != edit.popupButton && c.FindForm() != edit.popupForm && edit.IsHandleCreated)
+                {
+                    // closed after the message: the filter list may not change while the filters run
+                    edit.BeginInvoke((MethodInvoker)edit.ClosePopup);
+                }
+                return false;
             }
         }
 
@@ -202,6 +255,7 @@ namespace DevExpress.XtraEditors
         {
             if (disposing && popupForm != null && !popupForm.IsDisposed)
             {
+                ClosePopup();
                 popupForm.Dispose();
             }
             base.Dispose(disposing);

@@ -27,7 +27,7 @@ namespace DevExpress.XtraEditors.ButtonPanel
 
 namespace DevExpress.XtraEditors.Popup
 {
-    /// <summary>The form a PopupBaseEdit shows under itself; it hides (to be shown again) when it loses focus.</summary>
+    /// <summary>The form a PopupBaseEdit shows under itself; closing it hides it (to be shown again).</summary>
     public class PopupBaseForm : Form
     {
         private readonly PopupBaseEdit ownerEdit;
@@ -44,12 +44,6 @@ namespace DevExpress.XtraEditors.Popup
 
         /// <summary>The value OK puts into the owner edit.</summary>
         public virtual object ResultValue { get { return ownerEdit.EditValue; } }
-
-        protected override void OnDeactivate(EventArgs e)
-        {
-            base.OnDeactivate(e);
-            ownerEdit.ClosePopup();
-        }
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {

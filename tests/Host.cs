@@ -31,7 +31,7 @@ namespace Tests
             {
                 try { body(); }
                 catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
-                finally { foreach (Form f in Application.OpenForms.Cast()) f.Dispose(); }
+                finally { foreach (Form f in OpenForms()) f.Dispose(); }
             });
             t.SetApartmentState(ApartmentState.STA);
             t.Start();
@@ -39,10 +39,10 @@ namespace Tests
             if (error != null) error.Throw();
         }
 
-        static Form[] Cast(this FormCollection forms)
+        static Form[] OpenForms()
         {
-            Form[] result = new Form[forms.Count];
-            forms.CopyTo(result, 0);
+            Form[] result = new Form[Application.OpenForms.Count];
+            for (int i = 0; i < result.Length; i++) result[i] = Application.OpenForms[i];
             return result;
         }
 

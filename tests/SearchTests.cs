@@ -155,5 +155,159 @@ namespace Tests
                 Assert.Equal(new[] { "D003" }, Deals(matrix));
             });
         }
+    
+
+        [Fact]
+        public void CriteriaString_BetweenPairs_LikeOrEqualTo_ReplaceTemplate_DateFormat_ComplexSplit()
+        {
+            Host.Run(() =>
+            {
+                WriteTrades();
+                var matrix = Host.Start(SearchObject(
+                    "<MSearchCdt Name='DEALNO' ViewName='Deal' ViewType='Input' Type='LikeOrEqualTo' />" +
+                    "<MSearchCdt Name='STATUS' ViewName='Status' ViewType='Input' Type='NotEqualTo' Replace='%_STATUS_%ed' />" +
+                    "<MSearchCdt Name='TRADEDATE' ViewName='From' ViewType='DateSelect' Type='BetweenStart' Format='yyyy/MM/dd' />" +
+                    "<MSearchCdt Name='TRADEDATE' ViewName='To' ViewType='DateSelect' Type='BetweenEnd' Format='yyyy/MM/dd' />" +
+                    "<MSearchCdt Name='SETTLE' ViewName='Settle' ViewType='DateSelect' Type='LessThan' />" +
+                    "<MSearchCdt Name='TRADER' ViewName='Trader' ViewType='ComplexSelect' Type='In'><DataSource>" +
+                        Source("String", "ID,NAME;T1,Tom;T2,Ann", keys: "ID") + "</DataSource></MSearchCdt>"));
+                var edits = Edits(Panel(matrix));
+                edits["Deal"].Text = "D_0%";
+                edits["Status"].Text = " Cancell ";
+                edits["From"].EditValue = "2026-12-01";
+                edits["To"].EditValue = "2026-12-31";
+                edits["Settle"].EditValue = "2027-01-05";
+                edits["Trader"].EditValue = "T1+T2";
+                Refresh(matrix);
+                Assert.Equal("<FILTER><CRITERIA><DEALNO opt='Like'>D_0%</DEALNO><STATUS opt='NotEqualTo'>Cancelled</STATUS>"
+                    + "<TRADEDATE opt='Between'>2026/12/01`2026/12/31</TRADEDATE><SETTLE opt='LessThan'>20270105</SETTLE>"
+                    + "<TRADER opt='In'>T1`T2</TRADER></CRITERIA></FILTER>", Criteria);
+
+                // a value without % or _ is EqualTo; a Between with one end empty and empty values are left out
+                edits["Deal"].Text = "D001";
+                edits["Status"].Text = "";
+                edits["To"].EditValue = "";
+                edits["Settle"].EditValue = "";
+                edits["Trader"].EditValue = "";
+                Refresh(matrix);
+                Assert.Equal("<FILTER><CRITERIA><DEALNO opt='EqualTo'>D001</DEALNO></CRITERIA></FILTER>", Criteria);
+                Assert.Equal(new[] { "D001" }, Deals(matrix));
+            });
+        }
+
+        static Form PopupForm()
+        {
+            return Application.OpenForms.Cast<Form>().OfType<ComplexEditPopupForm>().SingleOrDefault(f => f.Visible);
+        }
+
+        static DataGridView PopupGrid()
+        {
+            return Descendants(PopupForm()).OfType<DataGridView>().Single();
+        }
+
+        static void OpenPopup(ComplexEdit edit)
+        {
+            edit.Controls.OfType<Button>().Single().PerformClick();
+            Assert.True(Host.PumpUntil(() => PopupForm() != null), "popup not shown");
+        }
+
+        static void ClickRow(DataGridView grid, int row)
+        {
+            Rectangle cell = grid.GetCellDisplayRectangle(1, row, false);
+            var onClick = typeof(Control).GetMethod("OnMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            onClick.Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, cell.X + 3, cell.Y + 3, 0) });
+        }
+
+        static bool[] Checks(DataGridView grid)
+        {
+            grid.Refresh();
+            return Enumerable.Range(0, grid.RowCount).Select(i => (bool)grid.Rows[i].Cells[0].Value).ToArray();
+        }
+
+        [Fact]
+        public void ComplexSelect_ClickChecksRows_OkPutsKeysJoinedByPlus_ReopenChecksCurrent()
+        {
+            Host.Run(() =>
+            {
+                WriteTrades();
+                var matrix = Host.Start(SearchObject(
+                    "<MSearchCdt Name='TRADER' ViewName='Trader' ViewType='ComplexSelect' Type='EqualTo'><DataSource>" +
+                        Source("String", "ID,NAME;T1,Tom;T2,Ann;T3,Joe", keys: "ID") + "</DataSource></MSearchCdt>"));
+                var edit = (ComplexEdit)Edits(Panel(matrix))["Trader"];
+                OpenPopup(edit);
+                DataGridView grid = PopupGrid();
+                Assert.Equal(new[] { "", "ID", "NAME" }, grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText.Trim()).ToArray());
+                Assert.Equal(new[] { false, false, false }, Checks(grid));
+                ClickRow(grid, 0);
+                ClickRow(grid, 2);
+                ClickRow(grid, 1);
+                ClickRow(grid, 1);
+                Assert.Equal(new[] { true, false, true }, Checks(grid));
+                ((ComplexEditPopupForm)PopupForm()).OkButton.PerformClick();
+                Assert.Null(PopupForm());
+                Assert.Equal("T1+T3", edit.EditValue);
+
+                edit.EditValue = "T2";
+                OpenPopup(edit);
+                Assert.Equal(new[] { false, true, false }, Checks(PopupGrid()));
+                ((ComplexEditPopupForm)PopupForm()).CloseButton.PerformClick();
+                Assert.Equal("T2", edit.EditValue);
+
+                Refresh(matrix);
+                Assert.Equal(new[] { "D002" }, Deals(matrix));
+            });
+        }
+
+        [Fact]
+        public void ComplexSelect_FillsFromWebServiceAndUrlData_ColumnsFromCustomKeysAndUpdateFields()
+        {
+            Host.Run(() =>
+            {
+                const string items = "<ROWS><ROW><CODE>T1</CODE><NAME>Tom</NAME><DESK>FX</DESK></ROW><ROW><CODE>T2</CODE><NAME>Ann</NAME><DESK>MM</DESK></ROW></ROWS>";
+                Host.Data("Items.xml", items);
+                Host.Data("ItemRows.xml", items);
+                var matrix = Host.Start(SearchObject(
+                    "<MSearchCdt Name='TRADER' ViewName='Web' ViewType='ComplexSelect' Type='EqualTo'><DataSource>" +
+                        Source("WebService", "Brivalin.MainStation.QueryService,Stubs:Items", "CODE@Code@代码", "NAME@Name@名字,DESK", "//ROW") + "</DataSource></MSearchCdt>" +
+                    "<MSearchCdt Name='DESK' ViewName='Url' ViewType='ComplexSelect' Type='EqualTo'><DataSource>" +
+                        Source("UrlData", "Brivalin.MainStation.QueryService,Stubs:ItemRows", "DESK@Desk", "NAME@Name@名字") + "</DataSource></MSearchCdt>"));
+                var edits = Edits(Panel(matrix));
+
+                OpenPopup((ComplexEdit)edits["Web"]);
+                DataGridView grid = PopupGrid();
+                Assert.Equal(new[] { "", "Code", "Name", "DESK" }, grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText.Trim()).ToArray());
+                Assert.Equal("Ann", grid.Rows[1].Cells[2].Value);
+                ClickRow(grid, 1);
+                ((ComplexEditPopupForm)PopupForm()).OkButton.PerformClick();
+                Assert.Equal("T2", edits["Web"].EditValue);
+
+                OpenPopup((ComplexEdit)edits["Url"]);
+                grid = PopupGrid();
+                Assert.Equal(new[] { "", "Desk", "Name" }, grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText.Trim()).ToArray());
+                ClickRow(grid, 0);
+                ClickRow(grid, 1);
+                ((ComplexEditPopupForm)PopupForm()).OkButton.PerformClick();
+                Assert.Equal("FX+MM", edits["Url"].EditValue);
+            });
+        }
+
+        [Fact]
+        public void EditSelect_WithDataSource_LoadsItsItemsAndTakesTypedText()
+        {
+            Host.Run(() =>
+            {
+                WriteTrades();
+                var matrix = Host.Start(SearchObject(
+                    "<MSearchCdt Name='STATUS' ViewName='Status' ViewType='EditSelect' Type='EqualTo' ShowAll='false'><DataSource>" +
+                        Source("String", "Valid;Valid;有效,Pending;Pending;待定") + "</DataSource></MSearchCdt>"));
+                var status = Assert.IsType<CommonBoxEx>(Edits(Panel(matrix))["Status"]);
+                ComboBox combo = status.Controls.OfType<ComboBox>().Single();
+                Assert.Equal(new[] { "Valid", "Pending" }, combo.Items.Cast<object>().Select(Convert.ToString).ToArray());
+                Assert.NotEqual(ComboBoxStyle.DropDownList, combo.DropDownStyle);
+                combo.SelectedIndex = 1;
+                Refresh(matrix);
+                Assert.Equal(new[] { "D002" }, Deals(matrix));
+            });
+        }
     }
 }

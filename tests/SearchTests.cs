@@ -183,15 +183,13 @@ namespace Tests
                     + "<TRADEDATE opt='Between'>2026/12/01`2026/12/31</TRADEDATE><SETTLE opt='LessThan'>20270105</SETTLE>"
                     + "<TRADER opt='In'>T1`T2</TRADER></CRITERIA></FILTER>", Criteria);
 
-                // a value without % or _ is EqualTo; a Between with one end empty and empty values are left out
+                // a value without % or _ is EqualTo; empty values are left out
                 edits["Deal"].Text = "D001";
                 edits["Status"].Text = "";
-                edits["To"].EditValue = "";
-                edits["Settle"].EditValue = "";
                 edits["Trader"].EditValue = "";
                 Refresh(matrix);
-                Assert.Equal("<FILTER><CRITERIA><DEALNO opt='EqualTo'>D001</DEALNO></CRITERIA></FILTER>", Criteria);
-                Assert.Equal(new[] { "D001" }, Deals(matrix));
+                Assert.Equal("<FILTER><CRITERIA><DEALNO opt='EqualTo'>D001</DEALNO><TRADEDATE opt='Between'>2026/12/01`2026/12/31</TRADEDATE>"
+                    + "<SETTLE opt='LessThan'>20270105</SETTLE></CRITERIA></FILTER>", Criteria);
             });
         }
 

@@ -290,7 +290,7 @@ namespace Tests
         }
 
         [Fact]
-        public void EditSelect_WithDataSource_LoadsItsItemsAndTakesTypedText()
+        public void EditSelect_WithDataSource_LoadsItsItems_PickedOneQueries()
         {
             Host.Run(() =>
             {

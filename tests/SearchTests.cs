@@ -31,6 +31,11 @@ namespace Tests
             return QueryService.Xml(QueryService.Select("SearchTrades", args));
         }
 
+        /// <summary>The lists of the ComplexSelect sources (WebService and UrlData).</summary>
+        public static string Traders() { return QueryService.Xml(QueryService.Select("SearchTraders", null)); }
+
+        public static List<Hashtable> TraderRows() { return QueryService.Hashtables(QueryService.Select("SearchTraders", null)); }
+
         static string Criteria { get { return AppDomain.CurrentDomain.GetData("SearchTests.Criteria") as string; } }
 
         static string Source(string type, string value, string keys = "", string fields = "", string root = "")
@@ -262,13 +267,12 @@ namespace Tests
             Host.Run(() =>
             {
                 const string items = "<ROWS><ROW><CODE>T1</CODE><NAME>Tom</NAME><DESK>FX</DESK></ROW><ROW><CODE>T2</CODE><NAME>Ann</NAME><DESK>MM</DESK></ROW></ROWS>";
-                Host.Data("Items.xml", items);
-                Host.Data("ItemRows.xml", items);
+                Host.Data("SearchTraders.xml", items);
                 var matrix = Host.Start(SearchObject(
                     "<MSearchCdt Name='TRADER' ViewName='Web' ViewType='ComplexSelect' Type='EqualTo'><DataSource>" +
-                        Source("WebService", "Brivalin.MainStation.QueryService,Stubs:Items", "CODE@Code@代码", "NAME@Name@名字,DESK", "//ROW") + "</DataSource></MSearchCdt>" +
+                        Source("WebService", "Tests.SearchTests,Tests:Traders", "CODE@Code@代码", "NAME@Name@名字,DESK", "//ROW") + "</DataSource></MSearchCdt>" +
                     "<MSearchCdt Name='DESK' ViewName='Url' ViewType='ComplexSelect' Type='EqualTo'><DataSource>" +
-                        Source("UrlData", "Brivalin.MainStation.QueryService,Stubs:ItemRows", "DESK@Desk", "NAME@Name@名字") + "</DataSource></MSearchCdt>"));
+                        Source("UrlData", "Tests.SearchTests,Tests:TraderRows", "DESK@Desk", "NAME@Name@名字") + "</DataSource></MSearchCdt>"));
                 var edits = Edits(Panel(matrix));
 
                 OpenPopup((ComplexEdit)edits["Web"]);

@@ -229,7 +229,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         /// <returns></returns>
         internal bool CompareRefTopic(string orgTopic, string str)
         {
-            return com.adaptiveMQ2.utils.Utils.matchDestination(orgTopic, str) || com.adaptiveMQ2.utils.Utils.matchDestination(str, orgTopic);
+            foreach (string one in str.Split(';')) // a method subscribed under several topics is registered under them all
+                if (com.adaptiveMQ2.utils.Utils.matchDestination(orgTopic, one) || com.adaptiveMQ2.utils.Utils.matchDestination(one, orgTopic)) return true;
+            return false;
         }
 
         private void ParseMsgThread()
@@ -711,6 +713,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
                             if (flag)
                             {
+                                foreach (TempRowUpdate moved in updateRowDic.Values) moved.RowHandler++; // rows below the new top row move down
                                 rowHandler = matrix.DataSource.Insert(row);
                             }
                             else

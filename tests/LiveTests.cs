@@ -46,11 +46,30 @@ namespace Tests
             return "<MMethod>" + inner + "<Source Type='MQ'><Value>" + topic + "</Value></Source><Updates>" + update + "</Updates></MMethod>";
         }
 
-        /// <summary>An object without refresh: its rows come from the feed only.</summary>
+        /// <summary>An object refreshed from QueryFeed.xml (rows A, B, C) and updated by its MQ methods.</summary>
         static string Obj(string name, string methods, string option = "")
         {
             return "<MatrixObject ViewType='GridView' BarVisible='true' ConditionVisible='false' ImmediateRefresh='false'><ViewName>"
-                + name + "</ViewName><Name>" + name + "</Name>" + option + Fields + "<Methods>" + methods + "</Methods></MatrixObject>";
+                + name + "</ViewName><Name>" + name + "</Name>" + option + Fields
+                + "<RefreshMethod><Source Type='WebService'><Value>Brivalin.MainStation.QueryService,Stubs:QueryFeed</Value></Source>"
+                + "<Updates><MUpdate RootNode='//ROW' /></Updates></RefreshMethod><Methods>" + methods + "</Methods></MatrixObject>";
+        }
+
+        /// <summary>Starts the Matrix as the host does and waits for the refresh that follows loading.</summary>
+        static MatrixControl Start(string parameter, bool wait = true)
+        {
+            Host.Data("QueryFeed.xml", "<ROWS>"
+                + "<ROW><KEY>A</KEY><SRC>g1</SRC><QTY>5</QTY><PRICE>1</PRICE><COST>1</COST></ROW>"
+                + "<ROW><KEY>B</KEY><SRC>g1</SRC><QTY>5</QTY><PRICE>1</PRICE><COST>1</COST></ROW>"
+                + "<ROW><KEY>C</KEY><SRC>g2</SRC><QTY>5</QTY><PRICE>1</PRICE><COST>1</COST></ROW></ROWS>");
+            MatrixControl m = Host.Start(parameter);
+            if (wait) Loaded(m);
+            return m;
+        }
+
+        static void Loaded(MatrixControl m)
+        {
+            Assert.True(Host.PumpUntil(() => m.GridView.RowCount == 3), "refresh did not end");
         }
 
         static void Publish(string topic, string fields)
@@ -71,10 +90,10 @@ namespace Tests
             return -1;
         }
 
-        /// <summary>Pumps until the row of the key shows the value in the field.</summary>
+        /// <summary>Pumps until the grid shows all rows and the row of the key shows the value in the field.</summary>
         static void Expect(MatrixControl m, string key, string field, string value)
         {
-            Assert.True(Host.PumpUntil(() => RowOf(m, key) >= 0 && Cell(m, RowOf(m, key), field) == value),
+            Assert.True(Host.PumpUntil(() => m.GridView.RowCount == m.DataSource.Count && RowOf(m, key) >= 0 && Cell(m, RowOf(m, key), field) == value),
                 key + "." + field + " should become " + value + " but is " + (RowOf(m, key) < 0 ? "missing" : Cell(m, RowOf(m, key), field)));
         }
 
@@ -94,16 +113,15 @@ namespace Tests
         {
             Host.Run(() =>
             {
-                MatrixControl m = Host.Start(Host.Content(Obj("Live1", Method("live.rows"))));
-                Publish("live.rows", "KEY=A;SRC=s;QTY=1;PRICE=5;COST=2");
-                Publish("live.rows", "KEY=B;SRC=s;QTY=2;PRICE=1;COST=1");
-                Expect(m, "B", "QTY", "2");
-                Assert.Equal(0, RowOf(m, "B"));
+                MatrixControl m = Start(Host.Content(Obj("Live1", Method("live.rows"))));
+                Publish("live.rows", "KEY=N;SRC=s;QTY=2;PRICE=1;COST=1");
+                Expect(m, "N", "QTY", "2");
+                Assert.Equal(0, RowOf(m, "N"));
                 Assert.Equal(1, RowOf(m, "A"));
 
                 Publish("live.rows", "KEY=A;SRC=t;QTY=7;PRICE=9.5;COST=2");
                 Expect(m, "A", "QTY", "7");
-                Assert.Equal(2, m.GridView.RowCount);
+                Assert.Equal(4, m.GridView.RowCount);
                 Assert.Equal(1, RowOf(m, "A"));
                 Assert.Equal("t", Cell(m, 1, "SRC"));
                 Assert.Equal(7.5, m.GridView.GetRowCellValue(1, "MARGIN"));   // computed field follows, typed
@@ -117,7 +135,7 @@ namespace Tests
             Host.Run(() =>
             {
                 // "live.@DESK!.*;live.other.>" becomes "live.wild.*;live.other.>" through the custom option
-                MatrixControl m = Host.Start(Host.Content(Obj("Live2", Method("live.@DESK!.*;live.other.>"),
+                MatrixControl m = Start(Host.Content(Obj("Live2", Method("live.@DESK!.*;live.other.>"),
                     "<CustomOption ClassName='Tests.LiveTopicOption,Tests' />")));
                 Assert.True(Subscribed("live.wild.*"));
                 Assert.True(Subscribed("live.other.>"));
@@ -128,7 +146,7 @@ namespace Tests
                 Publish("LIVE.Other.a.b", "KEY=O;QTY=1");
                 Expect(m, "W", "QTY", "1");
                 Expect(m, "O", "QTY", "1");
-                Assert.Equal(2, m.GridView.RowCount);
+                Assert.Equal(5, m.GridView.RowCount);
             });
         }
 
@@ -139,11 +157,7 @@ namespace Tests
             {
                 string cond = "<MUpdate RootNode='//ROW'><Conditions><MCondition Field='QTY' Type='Greater' /></Conditions></MUpdate>";
                 string group = "<MUpdate RootNode='//ROW'><UpdateFields><string>PRICE</string></UpdateFields><CustomKeys><string>GRP@SRC</string></CustomKeys></MUpdate>";
-                MatrixControl m = Host.Start(Host.Content(Obj("Live3", Method("live.cond", cond) + Method("live.group", group))));
-                Publish("live.cond", "KEY=A;SRC=g1;QTY=5;PRICE=1;COST=1");
-                Publish("live.cond", "KEY=B;SRC=g1;QTY=5;PRICE=1;COST=1");
-                Publish("live.cond", "KEY=C;SRC=g2;QTY=5;PRICE=1;COST=1");
-                Expect(m, "C", "QTY", "5");
+                MatrixControl m = Start(Host.Content(Obj("Live3", Method("live.cond", cond) + Method("live.group", group))));
 
                 Publish("live.cond", "KEY=A;SRC=g1;QTY=3;PRICE=9;COST=1");   // QTY not greater: refused
                 Publish("live.group", "GRP=g1;PRICE=4");                       // every row whose SRC is g1
@@ -165,12 +179,13 @@ namespace Tests
         {
             Host.Run(() =>
             {
-                MatrixControl m = Host.Start(Host.Content(Obj("Live4",
+                MatrixControl m = Start(Host.Content(Obj("Live4",
                     Method("live.filtered", inner: "<MethodFilter ClassName='Tests.LiveRefuseFilter,Tests' />"))));
-                Publish("live.filtered", "KEY=X;SRC=DROP;QTY=1");
+                Publish("live.filtered", "KEY=A;SRC=DROP;QTY=1");
                 Publish("live.filtered", "KEY=Y;SRC=keep;QTY=1");
                 Expect(m, "Y", "SRC", "kept");
-                Assert.Equal(1, m.GridView.RowCount);
+                Assert.Equal(4, m.GridView.RowCount);
+                Assert.Equal("g1", Cell(m, RowOf(m, "A"), "SRC"));
             });
         }
 
@@ -182,18 +197,20 @@ namespace Tests
                 string config = "<Args Type='ContentAll'><Value><MatrixConfig><Objects>"
                     + Obj("LiveFirst", Method("live.un.a;live.un.b")) + Obj("LiveSecond", Method("live.un.c"))
                     + "</Objects></MatrixConfig></Value></Args>";
-                MatrixControl m = Host.Start(config);
+                MatrixControl m = Start(config, false);   // the Templates menu loads the objects
                 ClickMenu(m, "LiveFirst");
+                Loaded(m);
                 Assert.True(Subscribed("live.un.a") && Subscribed("live.un.b"));
 
                 ClickMenu(m, "LiveSecond");
                 Assert.False(Subscribed("live.un.a"));
                 Assert.False(Subscribed("live.un.b"));
                 Assert.True(Subscribed("live.un.c"));
+                Loaded(m);
                 Publish("live.un.a", "KEY=OLD;QTY=1");
                 Publish("live.un.c", "KEY=NEW;QTY=1");
                 Expect(m, "NEW", "QTY", "1");
-                Assert.Equal(1, m.GridView.RowCount);
+                Assert.Equal(4, m.GridView.RowCount);
             });
         }
 
@@ -202,7 +219,7 @@ namespace Tests
         {
             Host.Run(() =>
             {
-                MatrixControl m = Host.Start(Host.Content(Obj("Live5", Method("live.color"))));
+                MatrixControl m = Start(Host.Content(Obj("Live5", Method("live.color"))));
                 Dictionary<int, Color> drawn = new Dictionary<int, Color>();
                 m.GridView.RowStyle += (s, e) => drawn[e.RowHandle] = e.Appearance.ForeColor;   // after the Matrix's own handler
                 Func<int, Color> colorOf = row =>
@@ -212,17 +229,17 @@ namespace Tests
                     Application.DoEvents();
                     return drawn.ContainsKey(row) ? drawn[row] : Color.Empty;
                 };
+                Assert.Equal(Color.Black, colorOf(0));      // refreshed rows are not marked
 
-                Publish("live.color", "KEY=A;QTY=1");
-                Publish("live.color", "KEY=B;QTY=1");     // A moves to the second row
-                Expect(m, "B", "QTY", "1");
+                Publish("live.color", "KEY=N;QTY=1");       // new top row, A moves to the second row
+                Expect(m, "N", "QTY", "1");
                 Assert.Equal(Color.Red, colorOf(0));
-                Assert.Equal(Color.Red, colorOf(1));
+                Assert.Equal(Color.Black, colorOf(1));
                 DateTime start = DateTime.Now;
-                Assert.True(Host.PumpUntil(() => colorOf(0) == Color.Black && colorOf(1) == Color.Black, 5000));
+                Assert.True(Host.PumpUntil(() => colorOf(0) == Color.Black, 5000));
                 Assert.True((DateTime.Now - start).TotalMilliseconds > 1000);
 
-                Publish("live.color", "KEY=A;QTY=2");     // only A's row is marked
+                Publish("live.color", "KEY=A;QTY=2");       // only A's row is marked
                 Expect(m, "A", "QTY", "2");
                 Assert.Equal(Color.Red, colorOf(1));
                 Assert.Equal(Color.Black, colorOf(0));
@@ -232,8 +249,8 @@ namespace Tests
         /// <summary>Clicks the Templates menu entry with the caption, as a user's click does.</summary>
         static void ClickMenu(MatrixControl m, string caption)
         {
-            ToolStripItem item = Find(m, caption);
-            Assert.NotNull(item);
+            ToolStripItem item = null;
+            Assert.True(Host.PumpUntil(() => (item = Find(m, caption)) != null), "no menu item " + caption);
             item.PerformClick();
             Host.Pump(100);
         }

@@ -224,14 +224,14 @@ namespace Tests
         {
             Host.Run(() =>
             {
-                // C1 comes three times: VER 2, then 1 (older: not taken), then 3 (newer: taken).
+                // C1 comes three times: VER 2, then 3 (newer: taken), then 1 (older: not taken).
                 // The second update keys on CPTY: every row of a counterparty takes the STATUS of its last row.
                 Host.Data("QueryXml.xml", Rows(
                     "<DEALNO>C1</DEALNO><VER>2</VER><QTY>20</QTY><CPTY>A</CPTY><STATUS>s1</STATUS>",
-                    "<DEALNO>C1</DEALNO><VER>1</VER><QTY>10</QTY><CPTY>A</CPTY><STATUS>s1</STATUS>",
                     "<DEALNO>C2</DEALNO><VER>1</VER><QTY>5</QTY><CPTY>B</CPTY><STATUS>s2</STATUS>",
                     "<DEALNO>C1</DEALNO><VER>3</VER><QTY>30</QTY><CPTY>A</CPTY><STATUS>s3</STATUS>",
-                    "<DEALNO>C3</DEALNO><VER>1</VER><QTY>7</QTY><CPTY>A</CPTY><STATUS>s4</STATUS>"));
+                    "<DEALNO>C3</DEALNO><VER>1</VER><QTY>7</QTY><CPTY>A</CPTY><STATUS>s4</STATUS>",
+                    "<DEALNO>C1</DEALNO><VER>1</VER><QTY>10</QTY><CPTY>A</CPTY><STATUS>s5</STATUS>"));
                 string fields = DealFields + Field("VER", "Integer") + Field("QTY", "Integer") + Field("CPTY") + Field("STATUS");
                 string updates = "<MUpdate RootNode='//ROW'><Conditions><MCondition Field='VER' Type='Greater' /></Conditions></MUpdate>"
                     + "<MUpdate RootNode='//ROW'><UpdateFields><string>STATUS</string></UpdateFields><CustomKeys><string>CPTY</string></CustomKeys></MUpdate>";
@@ -239,7 +239,7 @@ namespace Tests
                 WaitRows(m, 3);
                 Assert.Equal(new[] { "C1", "C2", "C3" }, Keys(m));
                 Assert.Equal(new object[] { 30, 5, 7 }, Enumerable.Range(0, 3).Select(i => Cell(m, i, "QTY")).ToArray());
-                Assert.Equal(new[] { "s4", "s2", "s4" }, Keys(m, "STATUS"));
+                Assert.Equal(new[] { "s5", "s2", "s5" }, Keys(m, "STATUS"));
             });
         }
 

@@ -187,6 +187,42 @@ namespace Tests
         }
 
         [Fact]
+        public void ToolbarFilterValueKeepsOnlyMatchingRows()
+        {
+            Host.Run(() =>
+            {
+                // the table has no "filters" attribute: the method returns every row, the Matrix drops the others
+                Host.Data("QueryXml.xml", Rows("<DEALNO>T1</DEALNO><CCY>USD</CCY>", "<DEALNO>T2</DEALNO><CCY>EUR</CCY>",
+                    "<DEALNO>T3</DEALNO>", "<DEALNO>T4</DEALNO><CCY>usd</CCY>"));
+                string filter = "<Filters><MFilter Field='CCY' Type='Select' Width='80' ShowAll='false'><DataSource><Source Type='String'><Value>USD,EUR</Value></Source></DataSource></MFilter></Filters>";
+                Matrix m = Host.Start(Host.Content(Obj("Filtered", DealFields + Field("CCY"), "WebService", "QueryXml", extra: filter)));
+                WaitRows(m, 3);
+                Assert.Equal(new[] { "T1", "T3", "T4" }, Keys(m));
+                ToolStripComboBox combo = null;
+                Assert.True(Host.PumpUntil(() => (combo = FindCombo(m)) != null && combo.Enabled));
+                combo.SelectedItem = "EUR";
+                WaitRows(m, 2);
+                Assert.Equal(new[] { "T2", "T3" }, Keys(m));
+            });
+        }
+
+        static ToolStripComboBox FindCombo(Control root)
+        {
+            foreach (Control c in root.Controls)
+            {
+                ToolStrip strip = c as ToolStrip;
+                if (strip != null)
+                    foreach (ToolStripItem item in strip.Items)
+                        if (item is ToolStripComboBox)
+                            return (ToolStripComboBox)item;
+                ToolStripComboBox found = FindCombo(c);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        [Fact]
         public void BranchRuleKeepsOwnBranchAndFolders()
         {
             Host.Run(() =>

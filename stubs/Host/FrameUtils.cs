@@ -126,7 +126,7 @@ namespace Brivalin.Frame.Utils
 
         public static event EventHandler<StyleEventArgs> ThemeChanged;
 
-        // The host's theme change ("white", "black"): sets Theme and raises ThemeChanged.
+        // The host's theme change ("white", "black"): sets Theme, raises ThemeChanged and repaints the open windows.
         public static void ChangeTheme(string theme)
         {
             Theme = theme;
@@ -134,6 +134,11 @@ namespace Brivalin.Frame.Utils
             if (handler != null)
             {
                 handler(null, new StyleEventArgs(theme));
+            }
+            // the host repaints its windows in the new theme
+            foreach (Form form in Application.OpenForms)
+            {
+                form.Invalidate(true);
             }
         }
     }

@@ -441,6 +441,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Object
             mo.RefreshMethod = RefreshMethod;
             mo.Popup = Popup;
             mo.CustomOption = CustomOption;
+            mo.FieldMaps = FieldMaps;
             mo.BarVisible = BarVisible;
             mo.ConditionVisible = ConditionVisible;
             mo.ImmediateRefresh = ImmediateRefresh;

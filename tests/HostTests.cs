@@ -100,7 +100,17 @@ namespace Tests
         {
             MatrixControl m = Host.Start(Host.Content(obj));
             Assert.True(Host.PumpUntil(() => m.GridView.RowCount == 3), "rows loaded");
+            Settle(m);
             return m;
+        }
+
+        /// <summary>Pumps until the refresh has ended: its last step invokes onto this thread, which must still pump then.</summary>
+        static void Settle(MatrixControl m)
+        {
+            object data = m.GetType().GetField("dataHandler", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m);
+            System.Timers.Timer timer = Field<System.Timers.Timer>(data, "refreshDataTimer");
+            Func<bool> idle = () => !timer.Enabled && !Field<bool>(data, "isRefreshing");
+            Assert.True(Host.PumpUntil(() => idle() && !Host.PumpUntil(() => !idle(), 100)), "refresh ended");
         }
 
         static void Select(MatrixControl m, params int[] rows)
@@ -138,6 +148,7 @@ namespace Tests
                 Assert.Equal("DealBlotter", service.MatrixObject.Name);
                 Assert.Equal("Deal No", service.GridView.Columns[0].Caption);
                 Assert.NotNull(ShownItem(service, "Blotter.Deals"));
+                Settle(service);
             });
         }
 

@@ -308,8 +308,10 @@ namespace Tests
                     + m.GridView.GetRowCellDisplayText(1, m.GridView.Columns[0]) + "\t" + m.GridView.GetRowCellDisplayText(1, m.GridView.Columns[2]) + "\r\n",
                     Clipboard.GetText());
 
+                int height = Grid(m).Rows[0].Height;
                 m.ChangeFontSize(12f);
                 Assert.Equal(12f, m.GridView.Appearance.Row.Font.Size);
+                Assert.True(Grid(m).Rows[0].Height > height, "rows grow with the font");
                 Assert.Equal(12f, m.GridView.Columns[2].AppearanceHeader.Font.Size);
 
                 // Escape typed while the Matrix has the focus: WinForms hands the key message to the focused control.

@@ -27,7 +27,16 @@ namespace DevExpress.Utils
     {
         public Color ForeColor { get; set; } = Color.Empty;
         public Color BackColor { get; set; } = Color.Empty;
-        public Font Font { get; set; } = System.Windows.Forms.Control.DefaultFont;
+        private Font font = System.Windows.Forms.Control.DefaultFont;
+
+        // Set by the owner that shows this appearance (grid view rows, column headers): a new font is shown at once.
+        internal System.Action FontChanged;
+
+        public Font Font
+        {
+            get { return font; }
+            set { font = value; if (FontChanged != null) FontChanged(); }
+        }
         public TextOptions TextOptions { get; } = new TextOptions();
         public AppearanceOptions Options { get; } = new AppearanceOptions();
 

@@ -50,6 +50,11 @@ namespace DevExpress.XtraGrid.Columns
         public ColumnSortMode SortMode { get; set; }
         public GridView View { get; internal set; }
 
+        public GridColumn()
+        {
+            AppearanceHeader.FontChanged = Changed;
+        }
+
         public string Caption
         {
             get { return caption; }

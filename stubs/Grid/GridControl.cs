@@ -218,8 +218,8 @@ namespace DevExpress.XtraGrid
                 if (grid.RowTemplate.Height != rowHeight)
                 {
                     grid.RowTemplate.Height = rowHeight;
-                    if (grid.Columns.Count > 0)
-                        grid.RowCount = 0;
+                    foreach (DataGridViewRow row in grid.Rows)
+                        row.Height = rowHeight;
                 }
                 if (grid.Columns.Count > 0 && grid.RowCount != view.RowCount)
                     grid.RowCount = view.RowCount;

@@ -232,6 +232,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             OptionsSelection.View = this;
             OptionsView.View = this;
             OptionsPrint.View = this;
+            Appearance.Row.FontChanged = LayoutChanged;
         }
 
         public GridColumnCollection Columns { get; private set; }

@@ -1,8 +1,10 @@
 // Test helpers: each test runs on its own UI thread with a form hosting the Matrix, joined as the
 // example host joins it (LanguageHandler registered, Parameter set before the form shows, Start).
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -18,6 +20,9 @@ namespace Tests
     {
         internal static readonly LanguageHandler Languages = new LanguageHandler();
 
+        [ThreadStatic]
+        static List<Brivalin.Pingo.Utils.UI.Matrix.Matrix> started;
+
         static Host()
         {
             HandlerController.RegisterHandler("LanguageHandler", Languages);
@@ -29,9 +34,15 @@ namespace Tests
             ExceptionDispatchInfo error = null;
             Thread t = new Thread(() =>
             {
+                started = new List<Brivalin.Pingo.Utils.UI.Matrix.Matrix>();
                 try { body(); }
                 catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
-                finally { foreach (Form f in OpenForms()) f.Dispose(); }
+                finally
+                {
+                    // a refresh still running ends by invoking onto this thread: let it end before the thread does
+                    foreach (var m in started) if (!m.IsDisposed) Settle(m);
+                    foreach (Form f in OpenForms()) f.Dispose();
+                }
             });
             t.SetApartmentState(ApartmentState.STA);
             t.Start();
@@ -52,6 +63,7 @@ namespace Tests
             Form form = new Form { Width = 900, Height = 500 };
             Brivalin.Pingo.Utils.UI.Matrix.Matrix matrix = new Brivalin.Pingo.Utils.UI.Matrix.Matrix { Dock = DockStyle.Fill };
             form.Controls.Add(matrix);
+            started.Add(matrix);
             matrix.Parameter = parameter;
             matrix.Start();
             form.Show();
@@ -76,6 +88,20 @@ namespace Tests
                 Thread.Sleep(20);
             }
             return true;
+        }
+
+        /// <summary>Pumps until the Matrix's refresh has ended (its timer is off and no refresh runs).</summary>
+        internal static void Settle(Brivalin.Pingo.Utils.UI.Matrix.Matrix m)
+        {
+            object data = Field<object>(m, "dataHandler");
+            System.Timers.Timer timer = Field<System.Timers.Timer>(data, "refreshDataTimer");
+            Func<bool> idle = () => !timer.Enabled && !Field<bool>(data, "isRefreshing");
+            Assert.True(PumpUntil(() => idle() && !PumpUntil(() => !idle(), 100)), "refresh ended");
+        }
+
+        internal static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
         }
 
         internal static void Pump(int ms)

@@ -50,11 +50,6 @@ namespace Tests
                 + "</Fields>" + Refresh + inner + "</MatrixObject>";
         }
 
-        static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-        }
-
         static void Call(object target, string method, params object[] args)
         {
             target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, args.Select(a => a.GetType()).ToArray(), null).Invoke(target, args);
@@ -100,17 +95,8 @@ namespace Tests
         {
             MatrixControl m = Host.Start(Host.Content(obj));
             Assert.True(Host.PumpUntil(() => m.GridView.RowCount == 3), "rows loaded");
-            Settle(m);
+            Host.Settle(m);
             return m;
-        }
-
-        /// <summary>Pumps until the refresh has ended: its last step invokes onto this thread, which must still pump then.</summary>
-        static void Settle(MatrixControl m)
-        {
-            object data = m.GetType().GetField("dataHandler", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m);
-            System.Timers.Timer timer = Field<System.Timers.Timer>(data, "refreshDataTimer");
-            Func<bool> idle = () => !timer.Enabled && !Field<bool>(data, "isRefreshing");
-            Assert.True(Host.PumpUntil(() => idle() && !Host.PumpUntil(() => !idle(), 100)), "refresh ended");
         }
 
         static void Select(MatrixControl m, params int[] rows)
@@ -134,7 +120,7 @@ namespace Tests
                 Assert.Equal(new[] { "Key", "Note", "Qty" }, m.GridView.Columns.Cast<GridColumn>().Select(c => c.Caption));
                 Assert.Equal(new[] { true, false, true }, m.GridView.Columns.Cast<GridColumn>().Select(c => c.Visible));
                 Assert.Equal(new[] { 0, -1, 1 }, m.GridView.Columns.Cast<GridColumn>().Select(c => c.VisibleIndex));
-                Assert.Equal("Host.HostLoad", Field<DevExpress.XtraBars.BarItem>(m, "tblName").Caption);
+                Assert.Equal("Host.HostLoad", Host.Field<DevExpress.XtraBars.BarItem>(m, "tblName").Caption);
                 Assert.NotNull(ShownItem(m, "Host.HostLoad"));
                 Assert.Equal(new IMatrix[] { m }, ManagerMatrixs.Instant.getMatrixByName("HostLoad").Keys);
 
@@ -148,7 +134,7 @@ namespace Tests
                 Assert.Equal("DealBlotter", service.MatrixObject.Name);
                 Assert.Equal("Deal No", service.GridView.Columns[0].Caption);
                 Assert.NotNull(ShownItem(service, "Blotter.Deals"));
-                Settle(service);
+                Host.Settle(service);
             });
         }
 
@@ -272,7 +258,7 @@ namespace Tests
                 m.GridView.Columns[1].Visible = true;
                 m.GridView.Columns[1].VisibleIndex = 0;
                 m.SetFormatTable(new FormatPropertyTable { RowBackColor = Color.Honeydew });
-                Field<DevExpress.XtraBars.Bar>(m, "toolbar").Visible = false;
+                Host.Field<DevExpress.XtraBars.Bar>(m, "toolbar").Visible = false;
 
                 string parameter = m.Parameter;
                 Assert.Equal(parameter, m.GetParameter());
@@ -281,7 +267,7 @@ namespace Tests
                 Assert.Equal(new[] { 1, 0, 2 }, copy.GridView.Columns.Cast<GridColumn>().Select(c => c.VisibleIndex));
                 Assert.Equal(123, copy.GridView.Columns[0].Width);
                 Assert.Equal(Color.Honeydew, copy.GridView.Appearance.Row.BackColor);
-                Assert.False(Field<DevExpress.XtraBars.Bar>(copy, "toolbar").Visible);
+                Assert.False(Host.Field<DevExpress.XtraBars.Bar>(copy, "toolbar").Visible);
                 string value = "";
                 Assert.True(copy.MatrixObject.GetValueFromFieldMaps("KEY", "K1", ref value));
                 Assert.Equal("One", value);

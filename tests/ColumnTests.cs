@@ -49,8 +49,14 @@ namespace Tests
         {
             Host.Data("QueryRows.xml", Rows);
             Matrix m = Host.Start(parameter);
-            Assert.True(Host.PumpUntil(() => m.GridView.RowCount == 3));
+            Assert.True(Host.PumpUntil(() => m.GridView.RowCount == 3 && Refreshed(m)));
             return m;
+        }
+
+        // The refresh has ended (it enables the Refresh button last): a test must not end while it still calls the form.
+        static bool Refreshed(Matrix m)
+        {
+            return Field<DevExpress.XtraBars.BarItem>(m, "tbiRefresh").Enabled;
         }
 
         static DataGridView Inner(Matrix m)
@@ -287,7 +293,7 @@ namespace Tests
 
                 Host.Data("QueryRows.xml", Rows.Replace("<P>2</P>", "<P>4</P>"));
                 m.RefreshPlugin();
-                Assert.True(Host.PumpUntil(() => Cells(m, "ID") == "B|C|A"));
+                Assert.True(Host.PumpUntil(() => Cells(m, "ID") == "B|C|A" && Refreshed(m)));
                 Assert.Equal("24.00|8.00|11.50", Cells(m, "Total"));
                 Assert.Equal("16.00|2.00|8.50", Cells(m, "Total1"));
             });

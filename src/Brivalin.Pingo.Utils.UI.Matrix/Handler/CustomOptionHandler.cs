@@ -13,6 +13,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         public CustomOptionHandler(Matrix m)
         {
             this.matrix = m;
+            this.originIconCount = m.ImageCollection.Images.Count;
             this.linkList = new List<BarItemLink>();
             this.infoList = new List<LinkPersistInfo>();
         }

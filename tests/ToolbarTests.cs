@@ -27,8 +27,30 @@ namespace Tests
         }
     }
 
-    public class ToolbarTests
+    public class ToolbarTests : IDisposable
     {
+        // The data files these tests write are put back afterwards: other tests read the example's ones.
+        static readonly string[] DataFiles = { "QueryXml.xml", "Items.xml", "ToolbarTemplates.xml" };
+        readonly Dictionary<string, string> saved = new Dictionary<string, string>();
+
+        public ToolbarTests()
+        {
+            foreach (string name in DataFiles)
+            {
+                string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name);
+                saved[path] = File.Exists(path) ? File.ReadAllText(path) : null;
+            }
+        }
+
+        public void Dispose()
+        {
+            foreach (KeyValuePair<string, string> file in saved)
+            {
+                if (file.Value == null) File.Delete(file.Key);
+                else File.WriteAllText(file.Key, file.Value);
+            }
+        }
+
         const string Fields =
             "<Fields><MField Name='DEALNO' ViewName='Deal No' IsKey='true' Type='String' />" +
             "<MField Name='STATUS' ViewName='Status' Type='String' />" +
@@ -105,17 +127,29 @@ namespace Tests
         }
 
         // Answers the file dialog titled so, once it shows: types the path as the file name and presses its OK button.
+        // A dialog still open five seconds later is closed, so that a failure does not hang the run.
         static void AnswerFileDialog(string title, string path)
         {
             Timer timer = new Timer { Interval = 100 };
+            bool answered = false;
+            int waited = 0;
             timer.Tick += delegate
             {
                 Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == title && f.Visible);
-                if (dialog == null) return;
-                timer.Dispose();
-                ComboBox name = dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown);
-                name.Text = path;
-                dialog.Controls.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+                if (dialog == null)
+                {
+                    if (answered) timer.Dispose();
+                }
+                else if (!answered)
+                {
+                    answered = true;
+                    dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                    dialog.Controls.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+                }
+                else if (++waited > 50)
+                {
+                    dialog.Close();
+                }
             };
             timer.Start();
         }
@@ -230,14 +264,14 @@ namespace Tests
                 Assert.True(Host.PumpUntil(() => Templates(m).DropDownItems.Count == 5));
                 MenuItem(m, "Toolbar.Saved").PerformClick();
 
-                string saved = TempFile("saved.xml");
+                string savedFile = TempFile("saved.xml");
                 string other = TempFile("other.xml");
                 try
                 {
-                    AnswerFileDialog("Save Template", saved);
+                    AnswerFileDialog("Save Template", savedFile);
                     MenuItem(m, "&Save").PerformClick();
-                    Assert.True(File.Exists(saved));
-                    XDocument doc = XDocument.Load(saved);
+                    Assert.True(File.Exists(savedFile));
+                    XDocument doc = XDocument.Load(savedFile);
                     Assert.Equal("TbSaved", (string)doc.Root.Element("Name"));
                     Assert.Equal(new[] { "DEALNO", "STATUS", "DESK" }, doc.Root.Element("Fields").Elements().Select(f => (string)f.Attribute("Name")));
 
@@ -259,7 +293,7 @@ namespace Tests
                 }
                 finally
                 {
-                    File.Delete(saved);
+                    File.Delete(savedFile);
                     File.Delete(other);
                 }
             });

@@ -154,6 +154,13 @@ namespace Tests
             timer.Start();
         }
 
+        // Waits until the last refresh has finished (its loading mark gone, Refresh enabled again): a test that
+        // ends earlier leaves the refresh thread waiting for a UI thread that is gone.
+        static void Settle(MatrixControl m, string refresh = "Refresh")
+        {
+            Assert.True(Host.PumpUntil(() => !m.Controls.ContainsKey("loadingMark") && Item(m, refresh).Enabled));
+        }
+
         static string TempFile(string name)
         {
             string path = Path.Combine(Path.GetTempPath(), "toolbar-" + Guid.NewGuid().ToString("N") + "-" + name);
@@ -184,6 +191,7 @@ namespace Tests
                 Assert.True(Host.PumpUntil(() => Keys(m) == "T1" && combos[0].Enabled));
                 combos[0].SelectedItem = "";
                 Assert.True(Host.PumpUntil(() => Keys(m) == "T1,T2"));
+                Settle(m);
             });
         }
 
@@ -217,6 +225,7 @@ namespace Tests
                 mq.Publish("tb.status.Valid", "Code=0000|DEALNO=M5;STATUS=Valid;DESK=FX");
                 mq.Publish("tb.status.Valid", "Code=0000|DEALNO=M6;STATUS=Valid;DESK=Rates");
                 Assert.True(Host.PumpUntil(() => Keys(m) == "M6"));
+                Settle(m);
             });
         }
 
@@ -250,6 +259,7 @@ namespace Tests
                 Assert.True(Host.PumpUntil(() => combos.All(c => c.Enabled && c.Items.Count == 3)));
                 Assert.Equal("Toolbar.Filters", Shown(m)[0]);
                 Assert.Equal("DEALNO,STATUS,DESK", Columns(m));
+                Settle(m);
             });
         }
 
@@ -296,6 +306,7 @@ namespace Tests
                     File.Delete(savedFile);
                     File.Delete(other);
                 }
+                Settle(m);
             });
         }
 
@@ -329,9 +340,11 @@ namespace Tests
                 MenuItem(m, "Toolbar.Desk").PerformClick();
                 Assert.Equal(before.Skip(1), Shown(m).Skip(1));
                 Assert.Same(refreshIcon, Item(m, "Refresh").Image);
+                Settle(m);
                 MQManager.GetInstance().Publish("tb.option", "Code=0000|DEALNO=O1;STATUS=Valid;DESK=Rates");
                 MQManager.GetInstance().Publish("tb.option.fx", "Code=0000|DEALNO=O2;STATUS=Valid;DESK=FX");
                 Assert.True(Host.PumpUntil(() => Keys(m) == "O2"));
+                Settle(m);
             });
         }
 
@@ -365,6 +378,7 @@ namespace Tests
                 {
                     Host.Languages.SetLanguage(Brivalin.Frame.Language.LanguageEnum.English);
                 }
+                Settle(m, "Reload");
             });
         }
 
@@ -401,6 +415,7 @@ namespace Tests
                     FileUtils.ChooseSavePath = null;
                     File.Delete(path);
                 }
+                Settle(m);
             });
         }
     }

@@ -270,16 +270,6 @@ namespace DevExpress.XtraBars
             get { return Host.Links; }
         }
 
-        public BarItemLink AddItem(BarItem item)
-        {
-            return Host.Links.Add(item);
-        }
-
-        public BarItemLink InsertItem(BarItemLink beforeLink, BarItem item)
-        {
-            return Host.Links.Insert(beforeLink, item);
-        }
-
         private BarManager OwnerManager()
         {
             if (Manager != null)

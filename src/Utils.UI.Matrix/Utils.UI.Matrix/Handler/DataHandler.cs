@@ -229,8 +229,15 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         /// <returns></returns>
         internal bool CompareRefTopic(string orgTopic, string str)
         {
-            foreach (string one in str.Split(';')) // a method subscribed under several topics is registered under them all
-                if (com.adaptiveMQ2.utils.Utils.matchDestination(orgTopic, one) || com.adaptiveMQ2.utils.Utils.matchDestination(one, orgTopic)) return true;
+            // 一个方法可订阅多个主题（以;分隔），按其中任一主题匹配
+            foreach (string one in str.Split(';'))
+            {
+                if (com.adaptiveMQ2.utils.Utils.matchDestination(orgTopic, one) || com.adaptiveMQ2.utils.Utils.matchDestination(one, orgTopic))
+                {
+                    return true;
+                }
+            }
+
             return false;
         }
 
@@ -713,7 +720,12 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
                             if (flag)
                             {
-                                foreach (TempRowUpdate moved in updateRowDic.Values) moved.RowHandler++; // rows below the new top row move down
+                                // 新行插入顶部，原有行下移
+                                foreach (TempRowUpdate moved in updateRowDic.Values)
+                                {
+                                    moved.RowHandler++;
+                                }
+
                                 rowHandler = matrix.DataSource.Insert(row);
                             }
                             else

@@ -127,7 +127,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler {
                 MatrixMethod method = filter.DataSource;
                 BarEditItem editItem = filter2BarItem[filter];
                 string[] strs = GetStringsFromMethod(method);
-                while (!matrix.IsLoaded) { Thread.Sleep(100); }
+                while (!matrix.IsLoaded) {
+                    Thread.Sleep(100);
+                }
                 switch (filter.Type) {
                     case FilterType.Select:
                         SetComboItem(strs, editItem, filter);

@@ -201,7 +201,10 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             Brivalin.Frame.Utils.ThemeAndMainColor.ThemeChanged += new EventHandler<Brivalin.Frame.Utils.StyleEventArgs>(ThemeAndMainColor_ThemeChanged);
             ThemeAndMainColor_ThemeChanged(null, null);
             columnsHandler.SetTableFormatParam(m_TableFormatParams);
-            if (toolbarVisable >= 0) toolbar.Visible = toolbarVisable == 1;
+            if (toolbarVisable >= 0)
+            {
+                toolbar.Visible = toolbarVisable == 1;
+            }
             set = new Utils.ColumColorSet(this.matrixObject.Name);
         }
      

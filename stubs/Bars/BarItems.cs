@@ -11,20 +11,18 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraBars
 {
-    public enum BarItemVisibility { Always, Never, OnlyInCustomizing, OnlyInRuntime }
-    public enum BarItemLinkAlignment { Default, Left, Right }
-    public enum BarItemPaintStyle { Standard, Caption, CaptionInMenu, CaptionGlyph }
+    public enum BarItemVisibility { Always, Never }
+    public enum BarItemLinkAlignment { Default, Right }
+    public enum BarItemPaintStyle { Standard, Caption, CaptionGlyph }
 
     public class ItemClickEventArgs : EventArgs
     {
-        public ItemClickEventArgs(BarItem item, BarItemLink link)
+        public ItemClickEventArgs(BarItem item)
         {
             Item = item;
-            Link = link;
         }
 
         public BarItem Item { get; private set; }
-        public BarItemLink Link { get; private set; }
     }
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
@@ -169,13 +167,13 @@ namespace DevExpress.XtraBars
                 t.Font = ItemAppearance.Normal.Font;
         }
 
-        internal virtual void PerformClick(BarItemLink link)
+        internal virtual void PerformClick()
         {
             if (!Enabled)
                 return;
             ItemClickEventHandler h = ItemClick;
             if (h != null)
-                h(this, new ItemClickEventArgs(this, link));
+                h(this, new ItemClickEventArgs(this));
         }
 
         // Takes the item's links out of their bars and the item out of its manager.
@@ -238,12 +236,12 @@ namespace DevExpress.XtraBars
         }
 
         // A click toggles Checked, then raises ItemClick.
-        internal override void PerformClick(BarItemLink link)
+        internal override void PerformClick()
         {
             if (!Enabled)
                 return;
             Checked = !Checked;
-            base.PerformClick(link);
+            base.PerformClick();
         }
     }
 
@@ -293,7 +291,7 @@ namespace DevExpress.XtraBars
             return t;
         }
 
-        internal override void PerformClick(BarItemLink link)
+        internal override void PerformClick()
         {
         }
     }
@@ -418,7 +416,7 @@ namespace DevExpress.XtraBars
             return true;
         }
 
-        internal override void PerformClick(BarItemLink link)
+        internal override void PerformClick()
         {
         }
     }

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 namespace DevExpress.XtraBars
 {
     [Flags]
-    public enum BarLinkUserDefines { None = 0, Caption = 1, Glyph = 2, PaintStyle = 4, Width = 8 }
+    public enum BarLinkUserDefines { PaintStyle = 4 }
 
     public class LinkPersistInfo
     {
@@ -72,7 +72,7 @@ namespace DevExpress.XtraBars
                 if (toolItem == null)
                 {
                     toolItem = Item.CreateToolItem(this, Host.IsMenu);
-                    toolItem.Click += delegate { Item.PerformClick(this); };
+                    toolItem.Click += delegate { Item.PerformClick(); };
                     Separator = new ToolStripSeparator();
                 }
                 return toolItem;
@@ -155,7 +155,7 @@ namespace DevExpress.XtraBars
     }
 
     // The links seen through LinksPersistInfo: the same order and indexes.
-    public class BarItemLinkCollection : IEnumerable<BarItemLink>
+    public class BarItemLinkCollection
     {
         private readonly LinkHost host;
 
@@ -169,11 +169,6 @@ namespace DevExpress.XtraBars
             get { return host.Infos.Count; }
         }
 
-        public BarItemLink this[int index]
-        {
-            get { return host.Infos[index].Link; }
-        }
-
         public int IndexOf(BarItemLink link)
         {
             for (int i = 0; i < host.Infos.Count; i++)
@@ -182,11 +177,6 @@ namespace DevExpress.XtraBars
                     return i;
             }
             return -1;
-        }
-
-        public BarItemLink Add(BarItem item)
-        {
-            return Insert(Count, item);
         }
 
         public BarItemLink Insert(int index, BarItem item)
@@ -201,19 +191,6 @@ namespace DevExpress.XtraBars
         {
             int index = IndexOf(beforeLink);
             return Insert(index < 0 ? Count : index, item);
-        }
-
-        public IEnumerator<BarItemLink> GetEnumerator()
-        {
-            List<BarItemLink> links = new List<BarItemLink>();
-            foreach (LinkPersistInfo info in host.Infos)
-                links.Add(info.Link);
-            return links.GetEnumerator();
-        }
-
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
     }
 

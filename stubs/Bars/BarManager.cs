@@ -8,21 +8,17 @@ using System.Windows.Forms;
 
 namespace DevExpress.XtraBars
 {
-    public enum BarDockStyle { None, Left, Top, Right, Bottom, Standalone }
+    public enum BarDockStyle { Top }
 
     public class BarManager : Component, ISupportInitialize
     {
         private DevExpress.Utils.ImageCollection images;
 
-        public BarManager()
+        public BarManager(IContainer container)
         {
             Bars = new Bars(this);
             DockControls = new BarDockControls(this);
             Items = new BarManagerItems(this);
-        }
-
-        public BarManager(IContainer container) : this()
-        {
             container.Add(this);
         }
 
@@ -76,12 +72,12 @@ namespace DevExpress.XtraBars
                 action();
         }
 
-        // Puts each bar's ToolStrip into the dock control of its side.
+        // Puts each bar's ToolStrip into the dock control at the top (the only side the bars use).
         internal void LayoutBars()
         {
             foreach (Bar bar in Bars)
             {
-                BarDockControl dock = DockControlFor(bar.DockStyle);
+                BarDockControl dock = TopDockControl();
                 if (dock != null && bar.Strip.Parent != dock)
                 {
                     dock.Controls.Add(bar.Strip);
@@ -90,14 +86,11 @@ namespace DevExpress.XtraBars
             }
         }
 
-        private BarDockControl DockControlFor(BarDockStyle style)
+        private BarDockControl TopDockControl()
         {
-            DockStyle dock = style == BarDockStyle.Left ? DockStyle.Left
-                : style == BarDockStyle.Right ? DockStyle.Right
-                : style == BarDockStyle.Bottom ? DockStyle.Bottom : DockStyle.Top;
             foreach (BarDockControl c in DockControls)
             {
-                if (c.Dock == dock)
+                if (c.Dock == DockStyle.Top)
                     return c;
             }
             return null;
@@ -229,7 +222,6 @@ namespace DevExpress.XtraBars
             Strip.SizeChanged += Strip_SizeChanged;
             Host = new LinkHost(Strip, false, () => Manager);
             OptionsBar = new OptionsBar();
-            DockStyle = BarDockStyle.Top;
         }
 
         internal ToolStrip Strip { get; private set; }

@@ -11,26 +11,22 @@ namespace DevExpress.Utils
 {
     public class Images : Collection<Image>
     {
-        private readonly List<string> keys = new List<string>();
-
         public event EventHandler Changed;
 
+        // Nothing reads the names.
         public void SetKeyName(int index, string name)
         {
-            keys[index] = name;
         }
 
         protected override void InsertItem(int index, Image item)
         {
             base.InsertItem(index, item);
-            keys.Insert(index, "");
             OnChanged();
         }
 
         protected override void RemoveItem(int index)
         {
             base.RemoveItem(index);
-            keys.RemoveAt(index);
             OnChanged();
         }
 
@@ -43,7 +39,6 @@ namespace DevExpress.Utils
         protected override void ClearItems()
         {
             base.ClearItems();
-            keys.Clear();
             OnChanged();
         }
 
@@ -81,11 +76,8 @@ namespace DevExpress.Utils
                 Images.Clear();
                 if (value != null)
                 {
-                    for (int i = 0; i < value.Images.Count; i++)
-                    {
-                        Images.Add(value.Images[i]);
-                        Images.SetKeyName(i, value.Keys[i]);
-                    }
+                    foreach (Image image in value.Images)
+                        Images.Add(image);
                 }
             }
         }
@@ -105,20 +97,12 @@ namespace DevExpress.Utils
         public ImageCollectionStreamer()
         {
             Images = new List<Image>();
-            Keys = new List<string>();
         }
 
         public List<Image> Images { get; private set; }
-        public List<string> Keys { get; private set; }
-
-        public void Add(Image image, string key)
-        {
-            Images.Add(image);
-            Keys.Add(key);
-        }
     }
 
-    // "8" gives eight blank images; "a.png,b.png" gives one blank image per name, keyed by it.
+    // "8" gives eight blank images; "a.png,b.png" gives one blank image per name.
     public class ImageCollectionStreamerConverter : TypeConverter
     {
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
@@ -136,14 +120,14 @@ namespace DevExpress.Utils
             if (int.TryParse(text.Trim(), out count))
             {
                 for (int i = 0; i < count; i++)
-                    streamer.Add(new Bitmap(16, 16), "");
+                    streamer.Images.Add(new Bitmap(16, 16));
             }
             else
             {
                 foreach (string name in text.Split(new char[] { ',', ';', '\n' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     if (name.Trim().Length > 0)
-                        streamer.Add(new Bitmap(16, 16), name.Trim());
+                        streamer.Images.Add(new Bitmap(16, 16));
                 }
             }
             return streamer;

@@ -2,7 +2,6 @@
 // item collection: plain holders that tell their editor when their items change.
 using System;
 using System.Collections.Generic;
-using DevExpress.Utils;
 using DevExpress.XtraEditors.Controls;
 
 namespace DevExpress.XtraEditors.Controls
@@ -30,17 +29,6 @@ namespace DevExpress.XtraEditors.Controls
             return items.Count - 1;
         }
 
-        public void Clear()
-        {
-            items.Clear();
-            OnChanged();
-        }
-
-        public int IndexOf(object item)
-        {
-            return items.IndexOf(item);
-        }
-
         private void OnChanged()
         {
             EventHandler h = Changed;
@@ -65,8 +53,6 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItem
     {
         public event EventHandler Changed;
-
-        public AppearanceObject Appearance { get; } = new AppearanceObject();
 
         protected void OnChanged()
         {

@@ -60,10 +60,6 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
             this.band = band;
         }
 
-        public int Count { get { return list.Count; } }
-
-        public BandedGridColumn this[int index] { get { return list[index]; } }
-
         public void Add(BandedGridColumn column)
         {
             if (column.OwnerBand != null)
@@ -92,8 +88,6 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
 
         public int Count { get { return list.Count; } }
 
-        public GridBand this[int index] { get { return list[index]; } }
-
         public GridBand Add(GridBand band)
         {
             band.View = view;
@@ -119,8 +113,6 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
             list.Clear();
             view.LayoutChanged();
         }
-
-        public int IndexOf(GridBand band) { return list.IndexOf(band); }
 
         public IEnumerator<GridBand> GetEnumerator() { return list.GetEnumerator(); }
 

@@ -9,14 +9,14 @@ using DevExpress.XtraGrid.Views.Grid;
 
 namespace DevExpress.XtraGrid
 {
-    public enum ColumnSortMode { Default, Value, DisplayText, Custom }
+    public enum ColumnSortMode { Value, Custom }
 }
 
 namespace DevExpress.XtraGrid.Columns
 {
     public enum FixedStyle { None, Left, Right }
 
-    public enum FilterPopupMode { Default, List, CheckedList, Date, DateSmart, DateAlt, Excel }
+    public enum FilterPopupMode { List }
 
     public class OptionsColumn
     {
@@ -26,7 +26,7 @@ namespace DevExpress.XtraGrid.Columns
 
     public class OptionsColumnFilter
     {
-        public FilterPopupMode FilterPopupMode { get; set; } = FilterPopupMode.Default;
+        public FilterPopupMode FilterPopupMode { get; set; }
         public bool AllowFilter { get; set; } = true;
     }
 
@@ -181,12 +181,7 @@ namespace DevExpress.XtraGrid.Columns
 
         public GridColumn this[int index] { get { return list[index]; } }
 
-        public GridColumn this[string fieldName] { get { return ColumnByFieldName(fieldName); } }
-
-        public GridColumn ColumnByFieldName(string fieldName)
-        {
-            return list.Find(c => c.FieldName == fieldName);
-        }
+        public GridColumn this[string fieldName] { get { return list.Find(c => c.FieldName == fieldName); } }
 
         public GridColumn Add()
         {
@@ -210,15 +205,6 @@ namespace DevExpress.XtraGrid.Columns
                 list.Add(column);
             }
             view.LayoutChanged();
-        }
-
-        public void Remove(GridColumn column)
-        {
-            if (list.Remove(column))
-            {
-                column.View = null;
-                view.LayoutChanged();
-            }
         }
 
         public void Clear()

@@ -27,7 +27,6 @@ namespace DevExpress.XtraGrid
     {
         public BaseView LevelTemplate { get; set; }
         public string RelationName { get; set; } = "";
-        public GridLevelNodeCollection Nodes { get; } = new GridLevelNodeCollection();
     }
 
     public class GridLevelNodeCollection : List<GridLevelNode>
@@ -293,9 +292,7 @@ namespace DevExpress.XtraGrid
             if (e.Button == MouseButtons.Right)
             {
                 Rectangle header = grid.GetCellDisplayRectangle(e.ColumnIndex, -1, false);
-                DXSubMenuItem menu = view.RaiseShowColumnMenu(column);
-                if (menu != null)
-                    ShowMenu(menu, new Point(header.X + e.X, header.Y + e.Y));
+                ShowMenu(view.RaiseShowColumnMenu(column), new Point(header.X + e.X, header.Y + e.Y));
             }
             else if (e.Button == MouseButtons.Left && column.OptionsColumn.AllowSort != DefaultBoolean.False)
             {
@@ -318,12 +315,9 @@ namespace DevExpress.XtraGrid
         {
             foreach (DXMenuItem item in items)
             {
-                if (!item.Visible)
-                    continue;
                 if (item.BeginGroup && target.Count > 0)
                     target.Add(new ToolStripSeparator());
                 ToolStripMenuItem menuItem = new ToolStripMenuItem(item.Caption);
-                menuItem.Enabled = item.Enabled;
                 DXSubMenuItem subMenu = item as DXSubMenuItem;
                 DXMenuCheckItem checkItem = item as DXMenuCheckItem;
                 if (subMenu != null)
@@ -367,14 +361,10 @@ namespace DevExpress.XtraGrid
         internal void CalcHitInfo(Point point, GridHitInfo info)
         {
             DataGridView.HitTestInfo hit = grid.HitTest(point.X - grid.Left, point.Y - grid.Top);
-            if (hit.ColumnIndex >= 0)
-                info.Column = ColumnOf(grid.Columns[hit.ColumnIndex]);
-            info.InColumn = hit.Type == DataGridViewHitTestType.ColumnHeader;
             if (hit.RowIndex >= 0 && (hit.Type == DataGridViewHitTestType.Cell || hit.Type == DataGridViewHitTestType.RowHeader))
             {
                 info.RowHandle = hit.RowIndex;
                 info.InRow = true;
-                info.InRowCell = hit.Type == DataGridViewHitTestType.Cell;
             }
         }
 

@@ -20,7 +20,7 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 namespace DevExpress.XtraGrid.Views.Base
 {
-    public enum ShowFilterPanelMode { Default, ShowAlways, Never }
+    public enum ShowFilterPanelMode { ShowAlways, Never }
 
     public abstract class BaseView : Component, ISupportInitialize
     {
@@ -44,9 +44,6 @@ namespace DevExpress.XtraGrid.Views.Base
                 RefreshData();
         }
 
-        // Re-shows the columns (after property changes).
-        public abstract void LayoutChanged();
-
         // Re-reads the rows and values of the data source and re-shows them.
         public abstract void RefreshData();
 
@@ -62,9 +59,6 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
     {
         public int RowHandle { get; internal set; } = GridControl.InvalidRowHandle;
         public bool InRow { get; internal set; }
-        public bool InRowCell { get; internal set; }
-        public bool InColumn { get; internal set; }
-        public GridColumn Column { get; internal set; }
     }
 }
 
@@ -72,9 +66,9 @@ namespace DevExpress.XtraGrid.Views.Grid
 {
     using DevExpress.XtraGrid.Views.Base;
 
-    public enum DrawFocusRectStyle { None, CellFocus, RowFocus, RowFullFocus }
+    public enum DrawFocusRectStyle { None }
 
-    public enum GridMenuType { User, Summary, Column, Group, Row }
+    public enum GridMenuType { Column }
 
     public delegate void RowStyleEventHandler(object sender, RowStyleEventArgs e);
     public delegate void RowCellStyleEventHandler(object sender, RowCellStyleEventArgs e);
@@ -118,7 +112,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public GridMenuType MenuType { get; private set; }
         public GridViewMenu Menu { get; private set; }
-        public bool Allow { get; set; } = true;
     }
 
     public class GridViewAppearances
@@ -154,7 +147,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public bool AllowFilter { get; set; } = true;
         public bool AllowGroup { get; set; } = true;
-        public bool AllowSort { get; set; } = true;
     }
 
     public class GridOptionsSelection : ViewOptionsBase
@@ -196,25 +188,11 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool AutoWidth { get; set; } = true;
     }
 
-    public class GridGroupSummaryItem
+    // Kept for the calls only: nothing reads group summaries.
+    public class GridGroupSummaryItemCollection
     {
-        public SummaryItemType SummaryType { get; set; }
-        public string FieldName { get; set; }
-        public GridColumn ShowInGroupColumnFooter { get; set; }
-        public string DisplayFormat { get; set; }
-    }
-
-    public class GridGroupSummaryItemCollection : List<GridGroupSummaryItem>
-    {
-        public GridGroupSummaryItem Add(SummaryItemType summaryType, string fieldName, GridColumn showInGroupColumnFooter, string displayFormat)
+        public void Add(SummaryItemType summaryType, string fieldName, GridColumn showInGroupColumnFooter, string displayFormat)
         {
-            GridGroupSummaryItem item = new GridGroupSummaryItem();
-            item.SummaryType = summaryType;
-            item.FieldName = fieldName;
-            item.ShowInGroupColumnFooter = showInGroupColumnFooter;
-            item.DisplayFormat = displayFormat;
-            Add(item);
-            return item;
         }
     }
 
@@ -281,7 +259,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             LayoutChanged();
         }
 
-        public override void LayoutChanged()
+        // Re-shows the columns (after property changes).
+        public void LayoutChanged()
         {
             if (IsInitializing || !IsShown)
                 return;
@@ -492,11 +471,11 @@ namespace DevExpress.XtraGrid.Views.Grid
         // A right click on a column header: ShowGridMenu fills the menu, then the grid shows it.
         internal GridViewMenu RaiseShowColumnMenu(GridColumn column)
         {
-            GridViewColumnMenu menu = new GridViewColumnMenu(this, column);
+            GridViewColumnMenu menu = new GridViewColumnMenu(column);
             GridMenuEventArgs e = new GridMenuEventArgs(GridMenuType.Column, menu);
             if (ShowGridMenu != null)
                 ShowGridMenu(this, e);
-            return e.Allow ? menu : null;
+            return menu;
         }
     }
 }

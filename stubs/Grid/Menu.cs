@@ -1,4 +1,4 @@
-// Stand-in for DevExpress.Utils.Menu (DXMenuItem, DXSubMenuItem, DXMenuCheckItem, DXPopupMenu) and
+// Stand-in for DevExpress.Utils.Menu (DXMenuItem, DXSubMenuItem, DXMenuCheckItem) and
 // DevExpress.XtraGrid.Menu (GridViewMenu, GridViewColumnMenu): plain menu holders that the GridControl
 // shows as a ContextMenuStrip.
 using System;
@@ -10,9 +10,6 @@ namespace DevExpress.Utils.Menu
     {
         public string Caption { get; set; } = "";
         public bool BeginGroup { get; set; }
-        public bool Enabled { get; set; } = true;
-        public bool Visible { get; set; } = true;
-        public object Tag { get; set; }
 
         public event EventHandler Click;
 
@@ -42,31 +39,20 @@ namespace DevExpress.Utils.Menu
     {
         public DXMenuItemCollection Items { get; } = new DXMenuItemCollection();
     }
-
-    public class DXPopupMenu : DXSubMenuItem
-    {
-    }
 }
 
 namespace DevExpress.XtraGrid.Menu
 {
     using DevExpress.Utils.Menu;
     using DevExpress.XtraGrid.Columns;
-    using DevExpress.XtraGrid.Views.Grid;
 
-    public class GridViewMenu : DXPopupMenu
+    public class GridViewMenu : DXSubMenuItem
     {
-        public GridViewMenu(GridView view)
-        {
-            View = view;
-        }
-
-        public GridView View { get; private set; }
     }
 
     public class GridViewColumnMenu : GridViewMenu
     {
-        public GridViewColumnMenu(GridView view, GridColumn column) : base(view)
+        public GridViewColumnMenu(GridColumn column)
         {
             Column = column;
         }

@@ -8,7 +8,7 @@ using BorderStyles = DevExpress.XtraEditors.Controls.BorderStyles;
 
 namespace DevExpress.XtraEditors.Controls
 {
-    public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
+    public enum TextEditStyles { Standard, DisableTextEditor }
 }
 
 namespace DevExpress.XtraEditors

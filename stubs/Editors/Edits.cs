@@ -164,14 +164,7 @@ namespace DevExpress.XtraEditors
             Editor.BringToFront();
         }
 
-        public new RepositoryItemPopupBase Properties { get { return (RepositoryItemPopupBase)base.Properties; } }
-
         public bool IsPopupOpen { get { return popupForm != null && popupForm.Visible; } }
-
-        protected override RepositoryItemTextEdit CreateRepositoryItem()
-        {
-            return new RepositoryItemPopupBase();
-        }
 
         protected virtual Popup.PopupBaseForm CreatePopupForm()
         {
@@ -278,12 +271,6 @@ namespace DevExpress.XtraEditors
         {
             get { return ComboBox.SelectedIndex; }
             set { ComboBox.SelectedIndex = value; }
-        }
-
-        public object SelectedItem
-        {
-            get { return ComboBox.SelectedItem; }
-            set { ComboBox.SelectedItem = value; }
         }
 
         protected override Control CreateEditor()

@@ -1,4 +1,4 @@
-// Stand-in for DevExpress.XtraEditors.Repository (the Properties objects of TextEdit, PopupBaseEdit and ComboBoxEdit):
+// Stand-in for DevExpress.XtraEditors.Repository (the Properties objects of TextEdit and ComboBoxEdit):
 // plain holders bound to the Windows Forms editor inside the edit.
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -17,13 +17,8 @@ namespace DevExpress.XtraEditors.Repository
         public void EndInit() { }
     }
 
-    /// <summary>Properties of a PopupBaseEdit.</summary>
-    public class RepositoryItemPopupBase : RepositoryItemTextEdit
-    {
-    }
-
     /// <summary>Properties of a ComboBoxEdit: the items and the text edit style of its ComboBox.</summary>
-    public class RepositoryItemComboBoxEdit : RepositoryItemPopupBase
+    public class RepositoryItemComboBoxEdit : RepositoryItemTextEdit
     {
         private readonly ComboBox comboBox;
         private TextEditStyles textEditStyle = TextEditStyles.Standard;

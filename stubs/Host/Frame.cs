@@ -69,8 +69,6 @@ namespace Brivalin.Frame.Language
 
         public string ViewNameCN { get; set; }
 
-        public string InnerID { get; set; }
-
         [XmlIgnore]
         public string DisplayName
         {

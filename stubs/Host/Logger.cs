@@ -22,8 +22,6 @@ namespace Galvefen.Foundation.Utils.Logger
 
         public void Info(object message) { Write("INFO", message, null); }
 
-        public void Info(object message, Exception ex) { Write("INFO", message, ex); }
-
         public void Warn(object message) { Write("WARN", message, null); }
 
         public void Warn(object message, Exception ex) { Write("WARN", message, ex); }

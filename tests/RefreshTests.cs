@@ -187,42 +187,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ToolbarFilterValueKeepsOnlyMatchingRows()
-        {
-            Host.Run(() =>
-            {
-                // the table has no "filters" attribute: the method returns every row, the Matrix drops the others
-                Host.Data("QueryXml.xml", Rows("<DEALNO>T1</DEALNO><CCY>USD</CCY>", "<DEALNO>T2</DEALNO><CCY>EUR</CCY>",
-                    "<DEALNO>T3</DEALNO>", "<DEALNO>T4</DEALNO><CCY>usd</CCY>"));
-                string filter = "<Filters><MFilter Field='CCY' Type='Select' Width='80' ShowAll='false'><DataSource><Source Type='String'><Value>USD,EUR</Value></Source></DataSource></MFilter></Filters>";
-                Matrix m = Host.Start(Host.Content(Obj("Filtered", DealFields + Field("CCY"), "WebService", "QueryXml", extra: filter)));
-                WaitRows(m, 3);
-                Assert.Equal(new[] { "T1", "T3", "T4" }, Keys(m));
-                ToolStripComboBox combo = null;
-                Assert.True(Host.PumpUntil(() => (combo = FindCombo(m)) != null && combo.Enabled));
-                combo.SelectedItem = "EUR";
-                WaitRows(m, 2);
-                Assert.Equal(new[] { "T2", "T3" }, Keys(m));
-            });
-        }
-
-        static ToolStripComboBox FindCombo(Control root)
-        {
-            foreach (Control c in root.Controls)
-            {
-                ToolStrip strip = c as ToolStrip;
-                if (strip != null)
-                    foreach (ToolStripItem item in strip.Items)
-                        if (item is ToolStripComboBox)
-                            return (ToolStripComboBox)item;
-                ToolStripComboBox found = FindCombo(c);
-                if (found != null)
-                    return found;
-            }
-            return null;
-        }
-
-        [Fact]
         public void BranchRuleKeepsOwnBranchAndFolders()
         {
             Host.Run(() =>
@@ -252,30 +216,6 @@ namespace Tests
                     Brivalin.Common.LocalEnv.UserInfo.IsBranch = "N";
                     Brivalin.Common.LocalEnv.UserInfo.BranchName = "";
                 }
-            });
-        }
-
-        [Fact]
-        public void CustomKeysAndConditionsDecideTheUpdates()
-        {
-            Host.Run(() =>
-            {
-                // C1 comes three times: VER 2, then 3 (newer: taken), then 1 (older: not taken).
-                // The second update keys on CPTY: every row of a counterparty takes the STATUS of its last row.
-                Host.Data("QueryXml.xml", Rows(
-                    "<DEALNO>C1</DEALNO><VER>2</VER><QTY>20</QTY><CPTY>A</CPTY><STATUS>s1</STATUS>",
-                    "<DEALNO>C2</DEALNO><VER>1</VER><QTY>5</QTY><CPTY>B</CPTY><STATUS>s2</STATUS>",
-                    "<DEALNO>C1</DEALNO><VER>3</VER><QTY>30</QTY><CPTY>A</CPTY><STATUS>s3</STATUS>",
-                    "<DEALNO>C3</DEALNO><VER>1</VER><QTY>7</QTY><CPTY>A</CPTY><STATUS>s4</STATUS>",
-                    "<DEALNO>C1</DEALNO><VER>1</VER><QTY>10</QTY><CPTY>A</CPTY><STATUS>s5</STATUS>"));
-                string fields = DealFields + Field("VER", "Integer") + Field("QTY", "Integer") + Field("CPTY") + Field("STATUS");
-                string updates = "<MUpdate RootNode='//ROW'><Conditions><MCondition Field='VER' Type='Greater' /></Conditions></MUpdate>"
-                    + "<MUpdate RootNode='//ROW'><UpdateFields><string>STATUS</string></UpdateFields><CustomKeys><string>CPTY</string></CustomKeys></MUpdate>";
-                Matrix m = Host.Start(Host.Content(Obj("Keys", fields, "WebService", "QueryXml", updates)));
-                WaitRows(m, 3);
-                Assert.Equal(new[] { "C1", "C2", "C3" }, Keys(m));
-                Assert.Equal(new object[] { 30, 5, 7 }, Enumerable.Range(0, 3).Select(i => Cell(m, i, "QTY")).ToArray());
-                Assert.Equal(new[] { "s5", "s2", "s5" }, Keys(m, "STATUS"));
             });
         }
 

@@ -130,6 +130,8 @@ namespace Tests
         // A dialog still open five seconds later is closed, so that a failure does not hang the run.
         static void AnswerFileDialog(string title, string path)
         {
+            // Mono's file dialog opens in the last folder it used (kept in ~/.mono/mwf_config): one since removed stalls it
+            typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue").Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetDirectoryName(path) });
             Timer timer = new Timer { Interval = 100 };
             bool answered = false;
             int waited = 0;

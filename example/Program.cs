@@ -1,7 +1,8 @@
 // The example host: what the Pingo host does with the Matrix plug-in. It registers the host's
 // LanguageHandler, creates a form with the Matrix docked, hands it the <Args> parameter read from
 // the file named on the command line (by default parameter.xml beside the program), starts it and
-// offers the host's own calls in a menu.
+// offers the host's own calls in a menu (Save parameter writes GetParameter to saved.xml, to be named on
+// the next start).
 using System;
 using System.IO;
 using System.Windows.Forms;
@@ -36,7 +37,8 @@ namespace Example
             host.Items.Add("Format", null, (s, e) => matrix.SetFormat(null));
             host.Items.Add("Copy", null, (s, e) => matrix.Copy());
             host.Items.Add("Font+", null, (s, e) => matrix.ChangeFontSize(12f));
-            host.Items.Add("Parameter", null, (s, e) => MessageBox.Show(matrix.GetParameter()));
+            string saved = Path.Combine(Application.StartupPath, "saved.xml");
+            host.Items.Add("Save parameter", null, (s, e) => File.WriteAllText(saved, matrix.GetParameter()));
             form.Controls.Add(host);
 
             Application.Run(form);

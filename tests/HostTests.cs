@@ -252,7 +252,8 @@ namespace Tests
             Host.Run(() =>
             {
                 string maps = "<FieldMaps><FieldMap Name='KEY' Value='K1,One,一' /></FieldMaps>";
-                MatrixControl m = Host.Start(Host.Content(Object("HostRound", maps)));
+                string style = "<Style><MStyle Name='Large' ColName='QTY' Op='GreaterOrEqual' Value='1000' ValueDataType='Decimal' StytleType='Row' BackOrFore='BackColor' IntColor='12648447' /></Style>";
+                MatrixControl m = Host.Start(Host.Content(Object("HostRound", maps), style));
                 m.GridView.Columns[0].VisibleIndex = 1;
                 m.GridView.Columns[0].Width = 123;
                 m.GridView.Columns[1].Visible = true;
@@ -271,6 +272,7 @@ namespace Tests
                 string value = "";
                 Assert.True(copy.MatrixObject.GetValueFromFieldMaps("KEY", "K1", ref value));
                 Assert.Equal("One", value);
+                Assert.Contains("Name=\"Large\" ColName=\"QTY\"", copy.GetParameter());
             });
         }
 

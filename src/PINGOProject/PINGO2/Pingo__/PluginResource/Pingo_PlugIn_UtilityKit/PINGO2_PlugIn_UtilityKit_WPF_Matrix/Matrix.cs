@@ -586,6 +586,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
 
                 MatrixConfig mc = new MatrixConfig();
                 mc.Formats = matrixConfig.Formats;
+                mc.Style = matrixConfig.Style;
                 mc.Objects.Add(matrixObject);
 
                 string matrixConfigStr = XmlUtil.Serialize(mc);
@@ -1286,6 +1287,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
 
                     MatrixConfig mc = new MatrixConfig();
                     mc.Formats = matrixConfig.Formats;
+                    mc.Style = matrixConfig.Style;
                     mc.Objects.Add(matrixObject);
 
                     string matrixConfigStr = XmlUtil.Serialize(mc);

@@ -169,7 +169,8 @@ namespace Tests
             });
         }
 
-        // J1 (banded): the bands' captions over their columns; hiding a band from the menu hides its columns.
+        // J1 (banded): the bands' captions over their columns; hiding a band from the menu hides its columns; a band
+        // configured hidden is hidden, a field's sort order applies.
         [Fact]
         public void BandedView_BandsOverTheirColumns_HiddenBandHidesThem()
         {
@@ -187,6 +188,10 @@ namespace Tests
                 Click(m, "P", "Columns", "Deal");
                 Assert.True(m.MatrixObject.BundByName("Main").Visible);
                 Assert.Equal("Deal / Id|Deal / Kind|Amounts / Price|Amounts / Cost", Headers(m));
+                Assert.Equal("C|B|A", Cells(m, "ID"));   // the banded field's SortOrder
+
+                Matrix hidden = Start(Config("BandedGridView", Bands.Replace("交易' Visible='true'", "交易' Visible='false'")));
+                Assert.Equal("Amounts / Price|Amounts / Cost", Headers(hidden));
             });
         }
 
@@ -271,7 +276,8 @@ namespace Tests
         }
 
         // J9: Insert opens NewColumnDialog; OK puts the computed column before the clicked one with its values for the
-        // rows there; a second column of the same header gets a unique name; a refresh computes the column again.
+        // rows there; a second column of the same header gets a unique name; a refresh computes the column again;
+        // in a banded grid the column goes into the clicked column's band.
         [Fact]
         public void Insert_ComputedColumnBeforeTheClickedOne()
         {
@@ -296,6 +302,11 @@ namespace Tests
                 Assert.True(Host.PumpUntil(() => Cells(m, "ID") == "B|C|A" && Refreshed(m)));
                 Assert.Equal("24.00|8.00|11.50", Cells(m, "Total"));
                 Assert.Equal("16.00|2.00|8.50", Cells(m, "Total1"));
+
+                Matrix banded = Start(Config("BandedGridView", Bands));
+                OnShown<NewColumnDialog>(d => FillAndOk(d, "Total", "Plus", "P", "C"));
+                Click(banded, "C", "Insert");
+                Assert.Equal("Deal / Id|Deal / Kind|Amounts / Price|Amounts / Total|Amounts / Cost", Headers(banded));
             });
         }
 

@@ -173,6 +173,24 @@ namespace Tests
                 Assert.Equal("<HostTarget></HostTarget>", target.SelectedRows);
                 ShownItem(target, "Popup").PerformClick();
                 Assert.Equal(3, RecordingPopup.Calls.Count);
+
+                // The default popup class with LinkMatrix shows the records in its modal form.
+                MatrixControl plain = StartWithRows(Object("HostDefault", "<Popup><ClassName>" + typeof(DefaultDoubleClickPopupImpl).FullName
+                    + ",Brivalin.Pingo.Utils.UI.Matrix</ClassName><LinkMatrix>HostTarget</LinkMatrix></Popup>", ""));
+                string shown = null;
+                Timer timer = new Timer { Interval = 30 };
+                timer.Tick += (s, e) =>
+                {
+                    DefaultDoubleClickPopupImpl form = Application.OpenForms.OfType<DefaultDoubleClickPopupImpl>().FirstOrDefault();
+                    if (form == null) return;
+                    timer.Dispose();
+                    shown = Host.Field<RichTextBox>(form, "richTextBox1").Text;
+                    form.Close();
+                };
+                timer.Start();
+                Select(plain, 1);
+                ShownItem(plain, "Popup").PerformClick();
+                Assert.Contains("<KEY>" + plain.GridView.GetRowCellValue(1, "KEY") + "</KEY>", shown);
             });
         }
 

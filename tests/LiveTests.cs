@@ -243,6 +243,12 @@ namespace Tests
                 Expect(m, "A", "QTY", "2");
                 Assert.Equal(Color.Red, colorOf(1));
                 Assert.Equal(Color.Black, colorOf(0));
+
+                m = Start(Host.Content(Obj("Live5b", Method("live.banded")).Replace("'GridView'", "'BandedGridView'")));
+                m.GridView.RowStyle += (s, e) => drawn[e.RowHandle] = e.Appearance.ForeColor;
+                Publish("live.banded", "KEY=B;QTY=2");      // a BandedGridView object's rows too
+                Expect(m, "B", "QTY", "2");
+                Assert.Equal(Color.Red, colorOf(RowOf(m, "B")));
             });
         }
 

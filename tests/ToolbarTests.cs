@@ -238,13 +238,18 @@ namespace Tests
             {
                 Host.Data("QueryXml.xml", Rows);
                 Host.Data("Items.xml", DeskItems);
+                Host.Data("QueryRows.xml", Rows);
                 string other = "<MatrixObject><ViewName>Toolbar.Other</ViewName><Name>TbOther</Name>" +
-                    "<Fields><MField Name='DEALNO' ViewName='Deal No' IsKey='true' /><MField Name='DESK' ViewName='Desk' /></Fields>" + Refresh + "</MatrixObject>";
-                MatrixControl m = Host.Start(All("ContentAll", FilterObject + other));
+                    "<Fields><MField Name='DEALNO' ViewName='Deal No' IsKey='true' /><MField Name='DESK' ViewName='Desk' /></Fields>" +
+                    Refresh.Replace("WebService", "UrlData").Replace("QueryXml", "QueryRows") + "</MatrixObject>";
+                // a second UrlData object, with the status colours of its name
+                string statuses = other.Replace("Toolbar.Other</ViewName><Name>TbOther", "Toolbar.Statuses</ViewName><Name>TradeEventBlotter")
+                    .Replace("DESK' ViewName='Desk", "STATUS' ViewName='Status");
+                MatrixControl m = Host.Start(All("ContentAll", FilterObject + other + statuses));
 
                 // filled from a pool thread once the control is loaded
-                Assert.True(Host.PumpUntil(() => Templates(m).DropDownItems.Count == 6));
-                Assert.Equal(new[] { "Toolbar.Filters", "Toolbar.Other", "", "&Load", "&Save", "&Clear" },
+                Assert.True(Host.PumpUntil(() => Templates(m).DropDownItems.Count == 7));
+                Assert.Equal(new[] { "Toolbar.Filters", "Toolbar.Other", "Toolbar.Statuses", "", "&Load", "&Save", "&Clear" },
                     Templates(m).DropDownItems.Cast<ToolStripItem>().Select(t => t.Text));
                 Assert.True(Templates(m).Available && Templates(m).Enabled);
 
@@ -261,6 +266,14 @@ namespace Tests
                 Assert.True(Host.PumpUntil(() => combos.All(c => c.Enabled && c.Items.Count == 3)));
                 Assert.Equal("Toolbar.Filters", Shown(m)[0]);
                 Assert.Equal("DEALNO,STATUS,DESK", Columns(m));
+                Settle(m);
+
+                MenuItem(m, "Toolbar.Statuses").PerformClick();
+                Assert.True(Host.PumpUntil(() => Keys(m) == "T1,T2,T3,T4"));
+                Color valid = Color.Empty;
+                m.GridView.RowCellStyle += (s, e) => { if ("Valid".Equals(e.CellValue)) valid = e.Appearance.ForeColor; };
+                Assert.True(Host.PumpUntil(() => { m.GridControl.Refresh(); return !valid.IsEmpty; }));
+                Assert.Equal(ColorTranslator.FromHtml("#009258").ToArgb(), valid.ToArgb());
                 Settle(m);
             });
         }

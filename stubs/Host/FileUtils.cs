@@ -1,5 +1,5 @@
 // Stand-in for the Pingo public utilities (Brivalin.Pingo.Utils.Public.FileUtils): the save dialog, opening
-// a file, and the Excel export of a grid view (visible columns, shown rows), written by ClosedXML.
+// a file, and the Excel export of a grid view (shown columns, shown rows), written by ClosedXML.
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -38,7 +38,7 @@ namespace Brivalin.Pingo.Utils.Public
             Process.Start(path);
         }
 
-        // Writes the captions of the visible columns and the display text of the shown rows to an .xlsx file.
+        // Writes the captions of the columns the grid shows and the display text of the shown rows to an .xlsx file.
         public static void ExportExcel(string title, string sheetName, GridControl grid)
         {
             string path = SaveFileDialog(title, "Export to Excel", "Excel Workbook|*.xlsx");
@@ -47,10 +47,7 @@ namespace Brivalin.Pingo.Utils.Public
                 return;
             }
             GridView view = (GridView)grid.MainView;
-            GridColumn[] columns = view.Columns.Cast<GridColumn>()
-                .Where(c => c.Visible)
-                .OrderBy(c => c.VisibleIndex)
-                .ToArray();
+            GridColumn[] columns = view.GetShownColumns().ToArray();
             using (XLWorkbook workbook = new XLWorkbook())
             {
                 IXLWorksheet sheet = workbook.Worksheets.Add(SheetName(sheetName));

@@ -26,6 +26,7 @@
 //   QueryRows(string[]) -> List<Hashtable> of string values                     (QueryRows.xml)
 //   Items()             -> string, all rows as XML: toolbar filter / search combo / complex select
 //                          lists given as WebService (Items.xml)
+//   ItemRows()          -> List<Hashtable>: complex select lists given as UrlData (ItemRows.xml)
 //   MatrixConfig()      -> string, the text of MatrixConfig.xml (Args Type WebService)
 // Another table is one more thin method: public static string Deals(string[] a) { return Xml(Select("Deals", a)); }
 using System;
@@ -142,6 +143,11 @@ namespace Brivalin.MainStation
         public static string Items()
         {
             return Xml(Select("Items", null));
+        }
+
+        public static List<Hashtable> ItemRows()
+        {
+            return Hashtables(Select("ItemRows", null));
         }
 
         public static string MatrixConfig()

@@ -61,8 +61,11 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         public DataHandler(Matrix m)
         {
             matrix = m;
-            matrix.GridView.RowStyle += GridView_RowStyle;
-            matrix.GridView.RowCellStyle += GridView_RowCellStyle;
+            foreach (GridView view in matrix.GridControl.ViewCollection)
+            {
+                view.RowStyle += GridView_RowStyle;
+                view.RowCellStyle += GridView_RowCellStyle;
+            }
 
             methodDic = new Dictionary<string, MatrixMethod>();
             dataDic = new Dictionary<string, InnerRecord>();
@@ -124,6 +127,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             updateRowDic.Clear();
             updateRowList.Clear();
             msgList.Clear();
+            _fieldNameList = null;
         }
 
         internal void RegistorMethod(string key, MatrixMethod method)

@@ -281,6 +281,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 column.OptionsFilter.FilterPopupMode = matrixField.FilterMode;
                 column.Width = matrixField.Width;
                 column.FieldName = matrixField.Name;
+                column.SortOrder = matrixField.SortOrder;
 
                 MatrixFormat matrixFormat = matrixField.Format;
                 if (matrixFormat != null)
@@ -335,6 +336,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
                 band.Name = matrixGridBund.Name;
                 band.Caption = matrixGridBund.DisplayName;
+                band.Visible = matrixGridBund.Visible;
                 band.AppearanceHeader.Options.UseTextOptions = true;
                 band.AppearanceHeader.TextOptions.HAlignment = HorzAlignment.Center;
 
@@ -686,6 +688,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             column.Caption = mf.DisplayName;
             column.FieldName = mf.Name;
             gridColumnDic.Add(mf.Name, column);
+            BandedGridColumn clicked = insertColName == null ? null : gridColumnDic[insertColName] as BandedGridColumn;
+            if (clicked != null && clicked.OwnerBand != null)
+                clicked.OwnerBand.Columns.Add((BandedGridColumn)column);
             column.AppearanceHeader.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Center;
             if (mf.Format != null)
             {

@@ -73,6 +73,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Utils
 
         public void OnMessage(string xml, Dictionary<IMatrix, string> dic)
         {
+            OnMessage(xml);
         }
 
         #endregion

@@ -205,7 +205,6 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             {
                 toolbar.Visible = toolbarVisable == 1;
             }
-            set = new Utils.ColumColorSet(this.matrixObject.Name);
         }
      
 
@@ -254,6 +253,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
 
             }
             matrixObject = mobj.Clone() as MatrixObject;
+            set = new Utils.ColumColorSet(matrixObject.Name);
             if (matrixObject.ViewType == GridViewType.GridView)
             {
                 gridControl1.MainView = this.gridView1;

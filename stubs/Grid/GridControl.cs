@@ -222,12 +222,21 @@ namespace DevExpress.XtraGrid
                 }
                 if (grid.Columns.Count > 0 && grid.RowCount != view.RowCount)
                     grid.RowCount = view.RowCount;
+                grid.PerformLayout();   // fills the width at once in auto width mode
                 grid.Invalidate();
             }
             finally
             {
                 applying = false;
             }
+        }
+
+        // The host's skin: the rows on a dark or a light background, repainted at once.
+        internal void SetSkin(bool dark)
+        {
+            grid.BackgroundColor = dark ? Color.FromArgb(45, 45, 48) : SystemColors.Window;
+            grid.DefaultCellStyle.BackColor = grid.BackgroundColor;
+            grid.Refresh();
         }
 
         private static DataGridViewContentAlignment ToAlignment(HorzAlignment alignment, bool number)

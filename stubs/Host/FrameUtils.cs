@@ -1,5 +1,6 @@
 // Stand-in for the Pingo frame's utilities (Brivalin.Frame.Utils): XML (de)serialization and formatting,
-// loading a class from a dll in the program folder, and the host's theme with its change event.
+// loading a class from a dll in the program folder, and the host's theme with its change event and its skin
+// (grids on a dark background under the black theme).
 using System;
 using System.IO;
 using System.Reflection;
@@ -135,10 +136,24 @@ namespace Brivalin.Frame.Utils
             {
                 handler(null, new StyleEventArgs(theme));
             }
-            // the host repaints its windows in the new theme
+            // the host repaints its windows in the new theme, its grids in its dark or light skin
             foreach (Form form in Application.OpenForms)
             {
+                SetSkin(form, theme.ToLower() == "black");
                 form.Invalidate(true);
+            }
+        }
+
+        private static void SetSkin(Control parent, bool dark)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                DevExpress.XtraGrid.GridControl grid = c as DevExpress.XtraGrid.GridControl;
+                if (grid != null)
+                {
+                    grid.SetSkin(dark);
+                }
+                SetSkin(c, dark);
             }
         }
     }

@@ -36,7 +36,7 @@ namespace Example
             host.Items.Add("Refresh", null, (s, e) => matrix.RefreshPlugin());
             host.Items.Add("Format", null, (s, e) => matrix.SetFormat(null));
             host.Items.Add("Copy", null, (s, e) => matrix.Copy());
-            host.Items.Add("Font+", null, (s, e) => matrix.ChangeFontSize(12f));
+            host.Items.Add("Font+", null, (s, e) => matrix.ChangeFontSize(1.1f));
             string saved = Path.Combine(Application.StartupPath, "saved.xml");
             host.Items.Add("Save parameter", null, (s, e) => File.WriteAllText(saved, matrix.GetParameter()));
             form.Controls.Add(host);

@@ -36,7 +36,7 @@ namespace Tests
 
     public class HostTests
     {
-        const string Rows = "<ROWS><ROW><KEY>K1</KEY><QTY>5</QTY></ROW><ROW><KEY>K2</KEY><QTY>1500</QTY></ROW><ROW><KEY>K3</KEY><QTY>20</QTY></ROW></ROWS>";
+        const string Rows = "<ROWS><ROW><KEY>K1</KEY><QTY>5</QTY></ROW><ROW><KEY>K2</KEY><QTY>1500</QTY></ROW><ROW><KEY>K3</KEY><NOTE>A &lt;&amp;&gt; B</NOTE><QTY>20</QTY></ROW></ROWS>";
 
         const string Refresh = "<RefreshMethod><Source Type='WebService'><Value>Brivalin.MainStation.QueryService,Stubs:QueryXml</Value></Source>"
             + "<Updates><MUpdate RootNode='//ROW' /></Updates></RefreshMethod>";
@@ -108,7 +108,8 @@ namespace Tests
 
         static string Line(MatrixControl m, int row)
         {
-            return "<Line><KEY>" + m.GridView.GetRowCellValue(row, "KEY") + "</KEY><NOTE></NOTE><QTY>" + m.GridView.GetRowCellValue(row, "QTY") + "</QTY></Line>";
+            string note = m.GridView.GetRowCellValue(row, "KEY").Equals("K3") ? "A &lt;&amp;&gt; B" : "";
+            return "<Line><KEY>" + m.GridView.GetRowCellValue(row, "KEY") + "</KEY><NOTE>" + note + "</NOTE><QTY>" + m.GridView.GetRowCellValue(row, "QTY") + "</QTY></Line>";
         }
 
         [Fact]
@@ -129,6 +130,8 @@ namespace Tests
                 Assert.Equal("HostFile", file.MatrixObject.Name);
                 Assert.Equal(3, file.GridView.Columns.Count);
                 Assert.Equal(new IMatrix[] { file }, ManagerMatrixs.Instant.getMatrixByName("HostFile").Keys);
+                file.SetParameter("<Args Type='File'><Value>hostcalls_missing.xml</Value></Args>");
+                Assert.Equal("HostFile", file.MatrixObject.Name);
 
                 MatrixControl service = Host.Start("<Args Type='WebService'><Value>Brivalin.MainStation.QueryService,Stubs:MatrixConfig</Value></Args>");
                 Assert.Equal("DealBlotter", service.MatrixObject.Name);
@@ -315,10 +318,13 @@ namespace Tests
                     Clipboard.GetText());
 
                 int height = Grid(m).Rows[0].Height;
-                m.ChangeFontSize(12f);
-                Assert.Equal(12f, m.GridView.Appearance.Row.Font.Size);
+                float row = m.GridView.Appearance.Row.Font.Size, header = m.GridView.Columns[2].AppearanceHeader.Font.Size;
+                m.ChangeFontSize(1.5f);
+                Assert.Equal(row * 1.5f, m.GridView.Appearance.Row.Font.Size);
                 Assert.True(Grid(m).Rows[0].Height > height, "rows grow with the font");
-                Assert.Equal(12f, m.GridView.Columns[2].AppearanceHeader.Font.Size);
+                Assert.Equal(header * 1.5f, m.GridView.Columns[2].AppearanceHeader.Font.Size);
+                m.ChangeFontSize(100f);
+                Assert.Equal(100f, m.GridView.Appearance.Row.Font.Size);
 
                 // Escape typed while the Matrix has the focus: WinForms hands the key message to the focused control.
                 Assert.Equal(2, m.GridView.GetSelectedRows().Length);
@@ -337,7 +343,7 @@ namespace Tests
             Host.Run(() =>
             {
                 Host.Data("adbchoices_hoststatus.xml", "<ROWS><ROW><ITEMDISPLAYNAME>Settled</ITEMDISPLAYNAME><INTERNALVALUE>S</INTERNALVALUE></ROW></ROWS>");
-                string maps = "<FieldMaps><FieldMap Name='SIDE' Value='B,Buy,买;S,Sell,卖' /><FieldMap Name='STATUS' Type='ADBChoices' Value='hoststatus' /></FieldMaps>";
+                string maps = "<FieldMaps><FieldMap Name='SIDE' Value='B,Buy,买;S,Sell,卖;X,Unknown;' /><FieldMap Name='STATUS' Type='ADBChoices' Value='hoststatus' /></FieldMaps>";
                 MatrixControl m = Host.Start(Host.Content(Object("HostMaps", maps)));
                 string value = null;
                 try

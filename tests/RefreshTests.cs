@@ -156,10 +156,12 @@ namespace Tests
             {
                 StringBuilder sb = new StringBuilder("<ROWS>");
                 for (int i = 0; i < 650; i++)
-                    sb.Append("<ROW><DEALNO>U" + i + "</DEALNO><QTY>" + i + "</QTY></ROW>");
+                    sb.Append("<ROW><DEALNO>U" + i + "</DEALNO><QTY>" + i + "</QTY><NOTE>N" + i + "</NOTE></ROW>");
                 Host.Data("QueryRows.xml", sb.Append("</ROWS>").ToString());
-                string fields = DealFields + Field("QTY", "Integer") + Field("NEXT", "Double", "", Op("Plus", "QTY", "V@1"));
-                Matrix m = Host.Start(Host.Content(Obj("Urls", fields, "UrlData", "QueryRows")));
+                string fields = DealFields + Field("QTY", "Integer") + Field("NEXT", "Double", "", Op("Plus", "QTY", "V@1")) + Field("NOTE");
+                // two updates: each writes its own fields
+                string updates = "<MUpdate><UpdateFields><string>QTY</string></UpdateFields></MUpdate><MUpdate><UpdateFields><string>NOTE</string></UpdateFields></MUpdate>";
+                Matrix m = Host.Start(Host.Content(Obj("Urls", fields, "UrlData", "QueryRows", updates)));
                 WaitRows(m, 650);
                 string[] keys = Keys(m);
                 Assert.Equal(650, keys.Distinct().Count());
@@ -169,6 +171,7 @@ namespace Tests
                 Assert.Equal("U649", keys[649]);
                 Assert.Equal(649, Cell(m, 649, "QTY"));
                 Assert.Equal(650.0, Cell(m, 649, "NEXT"));
+                Assert.Equal("N649", Cell(m, 649, "NOTE"));
             });
         }
 

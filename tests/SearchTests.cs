@@ -195,6 +195,11 @@ namespace Tests
                 Refresh(matrix);
                 Assert.Equal("<FILTER><CRITERIA><DEALNO opt='EqualTo'>D001</DEALNO><TRADEDATE opt='Between'>2026/12/01`2026/12/31</TRADEDATE>"
                     + "<SETTLE opt='LessThan'>20270105</SETTLE></CRITERIA></FILTER>", Criteria);
+
+                // markup typed into a value stays text in the criteria
+                edits["Deal"].Text = "A<B>&C";
+                Refresh(matrix);
+                Assert.StartsWith("<FILTER><CRITERIA><DEALNO opt='EqualTo'>A&lt;B&gt;&amp;C</DEALNO>", Criteria);
             });
         }
 
@@ -235,11 +240,11 @@ namespace Tests
                 WriteTrades();
                 var matrix = Host.Start(SearchObject(
                     "<MSearchCdt Name='TRADER' ViewName='Trader' ViewType='ComplexSelect' Type='EqualTo'><DataSource>" +
-                        Source("String", "ID,NAME;T1,Tom;T2,Ann;T3,Joe", keys: "ID") + "</DataSource></MSearchCdt>"));
+                        Source("String", "ID@Id,NAME@Name@名字;T1,Tom;T2,Ann;T3,Joe", keys: "ID@Id") + "</DataSource></MSearchCdt>"));
                 var edit = (ComplexEdit)Edits(Panel(matrix))["Trader"];
                 OpenPopup(edit);
                 DataGridView grid = PopupGrid();
-                Assert.Equal(new[] { "", "ID", "NAME" }, grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText.Trim()).ToArray());
+                Assert.Equal(new[] { "", "Id", "Name" }, grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText.Trim()).ToArray());
                 Assert.Equal(new[] { false, false, false }, Checks(grid));
                 ClickRow(grid, 0);
                 ClickRow(grid, 2);

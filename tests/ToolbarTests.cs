@@ -194,6 +194,11 @@ namespace Tests
                 combos[0].SelectedItem = "";
                 Assert.True(Host.PumpUntil(() => Keys(m) == "T1,T2"));
                 Settle(m);
+
+                // an Input filter (no combo) beside them: the refresh starts once the combos are filled
+                MatrixControl input = Host.Start(Host.Content(FilterObject.Replace("TbFilters", "TbInput").Replace("<Filters>", "<Filters><MFilter Field='DEALNO' Type='Input' />")));
+                Assert.True(Host.PumpUntil(() => Keys(input) == "T1,T2,T3,T4"), "refresh with an Input filter");
+                Settle(input);
             });
         }
 

@@ -50,7 +50,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Data
 			if ((int)row >= Count) return;
 
 			list[(int)row][field] = obj;
-			RaiseListChanged( new ListChangedEventArgs(ListChangedType.PropertyDescriptorChanged, propertyDesc));
+			RaiseListChanged( new ListChangedEventArgs(ListChangedType.ItemChanged, (int)row, propertyDesc));
 		}
 
 		public int Add(InnerRecord record)
@@ -326,7 +326,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Data
 
 		public object SyncRoot
 		{
-			get { return true; }
+			get { return list; }
 		}
 
 		#endregion

@@ -39,9 +39,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Data
 
 				dataConsumer.MQData(route,result);
 			}
-			catch
+			catch (Exception ex)
 			{
-				
+				LoggerManager.Instance().GetRootLogger().Error(ex, ex);
 			}
 		}
 

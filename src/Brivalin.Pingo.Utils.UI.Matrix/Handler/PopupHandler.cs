@@ -35,7 +35,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                         sb.Append(dt.ToString(mf.Format.FormatString, System.Globalization.DateTimeFormatInfo.InvariantInfo));
                     }
                     else
-                        sb.Append(obj != null ? obj.ToString() : "");
+                        sb.Append(obj != null ? System.Security.SecurityElement.Escape(obj.ToString()) : "");
                     sb.Append("</").Append(mf.Name).Append(">");
                 }
             }

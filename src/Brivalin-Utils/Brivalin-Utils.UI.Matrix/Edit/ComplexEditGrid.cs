@@ -247,7 +247,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Edit
                 string[] values = rows[i].Split(new char[] { ',' });
                 dataRow[SELECT_HEADER] = false;
                 for (int j = 0; j < values.Length && j < columns.Length; j++)
-                    dataRow[columns[j]] = values[j];
+                    dataRow[dtColViewInfo[columns[j]].InnerID] = values[j];
 
                 dataTable.Rows.Add(dataRow);
             }

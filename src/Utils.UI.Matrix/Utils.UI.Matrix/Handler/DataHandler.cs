@@ -43,6 +43,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         private int refreshDataDelay = 1000;
 
         private bool isRefreshing = false;
+        private readonly object refreshLock = new object();
 
         private System.Timers.Timer updateRefreshTimer;
         private System.Timers.Timer refreshDataTimer;
@@ -98,7 +99,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         {
             if (e.Column.Name == "colACCTAMOUNT")
             {
-                if (e.CellValue.ToString().Contains("-"))
+                if (e.CellValue != null && e.CellValue.ToString().Contains("-"))
                     e.Appearance.ForeColor = Color.Red;
                 else
                     e.Appearance.ForeColor = Color.Black;
@@ -126,7 +127,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             dataDic.Clear();
             updateRowDic.Clear();
             updateRowList.Clear();
-            msgList.Clear();
+            lock (msgList) msgList.Clear();
             _fieldNameList = null;
         }
 
@@ -203,7 +204,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 }
             }
 
-            msgList.Add(new TempMsg(topic, msg, true));
+            lock (msgList) msgList.Add(new TempMsg(topic, msg, true));
             autoResetEvent.Set();
         }
 
@@ -259,8 +260,12 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                             continue;
                         }
 
-                        TempMsg tempMsg = msgList[0];
-                        msgList.RemoveAt(0);
+                        TempMsg tempMsg;
+                        lock (msgList)
+                        {
+                            tempMsg = msgList[0];
+                            msgList.RemoveAt(0);
+                        }
                         try
                         {
                             HandleMessage(tempMsg);
@@ -849,6 +854,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
 
         private List<string> _fieldNameList = null;
+        private MatrixUpdate _fieldNameUpdate = null;
 
         private void ExcuteUrlMsg(List<Hashtable> msg, MatrixMethod method, bool isMQMsg)
         {
@@ -866,8 +872,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             foreach (MatrixUpdate update in method.Updates)
             {
                 index1++;
-                if (_fieldNameList == null) // 第二次开始，就不用循环了
+                if (_fieldNameList == null || _fieldNameUpdate != update) // 同一更新第二次开始，就不用循环了
                 {
+                    _fieldNameUpdate = update;
                     _fieldNameList = new List<string>();
                     if (update != null && update.UpdateFields.Count > 0)
                     {
@@ -1116,7 +1123,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                     int index = 0;
                     foreach (string arg in affectField.Operation.ArgsList)
                     {
-                        objs[index] = arg.StartsWith("V@") ? arg.TrimStart(new char[] { 'V', '@' }) : row[arg];
+                        objs[index] = arg.StartsWith("V@") ? arg.Substring(2) : row[arg];
                         index++;
                     }
 
@@ -1219,15 +1226,17 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
         private void RefreshOne(object value)
         {
-            if (isRefreshing)
+            lock (refreshLock)
             {
-                return;
+                if (isRefreshing)
+                {
+                    return;
+                }
+                isRefreshing = true;
             }
 
             try
             {
-                isRefreshing = true;
-
                 matrix.SetFilterItemEnable(false);
 
                 RefreshClear();
@@ -1243,7 +1252,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 switch (obj.RefreshMethod.Source.Type)
                 {
                     case MatrixSourceType.WebService:
-                        msgList.Clear();
+                        lock (msgList) msgList.Clear();
                         try
                         {
 
@@ -1265,7 +1274,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
                         break;
                     case MatrixSourceType.UrlData:
-                        msgList.Clear();
+                        lock (msgList) msgList.Clear();
                         try
                         {
 
@@ -1325,8 +1334,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                         break;
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                LoggerManager.Instance().GetRootLogger().Error(ex, ex);
             }
             finally
             {
@@ -1340,23 +1350,25 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         {
             matrix.DataSource.Clear();
             dataDic.Clear();
-            msgList.Clear();
+            lock (msgList) msgList.Clear();
             updateRowList.Clear();
             updateRowDic.Clear();
         }
 
         private void refreshDataTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            if (isRefreshing)
+            lock (refreshLock)
             {
-                return;
+                if (isRefreshing)
+                {
+                    return;
+                }
+                isRefreshing = true;
             }
 
             try
             {
                 LoggerManager.Instance().GetRootLogger().Debug("Start......:" + (DateTime.Now.Ticks / 10000));
-
-                isRefreshing = true;
 
                 matrix.SetFilterItemEnable(false);
 
@@ -1376,7 +1388,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 switch (obj.RefreshMethod.Source.Type)
                 {
                     case MatrixSourceType.WebService:
-                        msgList.Clear();
+                        lock (msgList) msgList.Clear();
                         try
                         {
                             string[] source = obj.RefreshMethod.Source.Value.Split(new char[] { ':' });
@@ -1399,7 +1411,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
                         break;
                     case MatrixSourceType.UrlData:
-                        msgList.Clear();
+                        lock (msgList) msgList.Clear();
                         try
                         {
                             string[] source = obj.RefreshMethod.Source.Value.Split(new char[] { ':' });

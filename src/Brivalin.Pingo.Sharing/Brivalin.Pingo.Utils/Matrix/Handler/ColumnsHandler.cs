@@ -54,7 +54,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 fSize = 1;
             else if (fSize > 100)
                 fSize = 100;
-            matrix.GridView.Appearance.Row.Font = new Font(matrix.GridView.Appearance.Row.Font.FontFamily, size);
+            matrix.GridView.Appearance.Row.Font = new Font(matrix.GridView.Appearance.Row.Font.FontFamily, fSize);
 
             if (matrix.GridView.Columns.Count > 0)
             {
@@ -68,18 +68,18 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                     BandedGridView bandedGridView = matrix.GridView as BandedGridView;
                     foreach (GridBand band in bandedGridView.Bands)
                     {
-                        band.AppearanceHeader.Font = new Font(band.AppearanceHeader.Font.FontFamily, size);
+                        band.AppearanceHeader.Font = new Font(band.AppearanceHeader.Font.FontFamily, fHeaderSize);
                     }
                     foreach (BandedGridColumn column in bandedGridView.Columns)
                     {
-                        column.AppearanceHeader.Font = new Font(column.AppearanceHeader.Font.FontFamily, size);
+                        column.AppearanceHeader.Font = new Font(column.AppearanceHeader.Font.FontFamily, fHeaderSize);
                     }
                 }
                 else
                 {
                     foreach (GridColumn column in matrix.GridView.Columns)
                     {
-                        column.AppearanceHeader.Font = new Font(column.AppearanceHeader.Font.FontFamily, size);
+                        column.AppearanceHeader.Font = new Font(column.AppearanceHeader.Font.FontFamily, fHeaderSize);
                     }
                 }
             }

@@ -30,13 +30,13 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Object
             //初始化FieldMaps的对应的字典数据
             if (fieldMapsDic == null)
             {
-                fieldMapsDic = new Dictionary<string, Hashtable>();
+                Dictionary<string, Hashtable> maps = new Dictionary<string, Hashtable>();
                 //根据FieldMaps初始化整个字典数据结构                    
                 foreach (FieldMapObject fieldMap in FieldMaps)
                 {
-                    if (fieldMapsDic.ContainsKey(fieldMap.Name))
+                    if (maps.ContainsKey(fieldMap.Name))
                     {
-                        fieldMapsDic.Remove(fieldMap.Name);
+                        maps.Remove(fieldMap.Name);
                     }
 
                     Hashtable dataSubDic = new Hashtable();
@@ -73,6 +73,10 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Object
                         foreach (string item in tSplits)
                         {
                             string[] tWords = item.Split(',');
+                            if (tWords.Length < 3)
+                            {
+                                continue;
+                            }
 
                             LanguageObjectNew lan = new LanguageObjectNew();
                             lan.InnerID = tWords[0];
@@ -83,8 +87,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Object
                         }
                     }
 
-                    fieldMapsDic.Add(fieldMap.Name, dataSubDic);
+                    maps.Add(fieldMap.Name, dataSubDic);
                 }
+                fieldMapsDic = maps;
             }
 
             if (fieldMapsDic.ContainsKey(fieldName))
@@ -230,9 +235,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Object
                         {
                             option = InvokeUtil.CreateInstance(customOption.ClassName) as CustomOption;
                         }
-                        catch
+                        catch (Exception ex)
                         {
-
+                            LoggerManager.Instance().GetRootLogger().Error(ex, ex);
                         }
                     }
                 }

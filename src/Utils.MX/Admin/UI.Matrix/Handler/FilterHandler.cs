@@ -61,8 +61,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler {
         }
 
         internal void SetLabel () {
+            List<MatrixFilter> filters = new List<MatrixFilter>(filter2BarItem.Keys);
             for (int i = 0; i < labelList.Count; i++) {
-                MatrixField mf = matrix.MatrixObject.FieldByName(matrix.MatrixObject.Filters[i].Field);
+                MatrixField mf = matrix.MatrixObject.FieldByName(filters[i].Field);
                 if (mf != null) {
                     labelList[i].Caption = mf.DisplayName;
                 }
@@ -132,7 +133,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler {
                 }
                 switch (filter.Type) {
                     case FilterType.Select:
-                        SetComboItem(strs, editItem, filter);
+                        SetComboItem(strs ?? new string[0], editItem, filter);
                         break;
                     case FilterType.Input:
                     default:
@@ -190,7 +191,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler {
                     editItem.Width = filter.Width;
                     editItem.Enabled = true;
                     initBarItemCount++;
-                    if (initBarItemCount >= matrix.MatrixObject.Filters.Count) {
+                    if (initBarItemCount >= filter2BarItem.Count) {
                         matrix.StartRefreshData();
                     }
                 }
@@ -218,7 +219,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler {
         }
 
         private void editItem_EditValueChanged (object sender, EventArgs e) {
-            if (initBarItemCount >= matrix.MatrixObject.Filters.Count) {
+            if (initBarItemCount >= filter2BarItem.Count) {
                 matrix.StartRefreshData();
             }
             BarEditItem item = sender as BarEditItem;

@@ -34,6 +34,10 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler {
             while (!matrix.IsLoaded) {
                 Thread.Sleep(500);
             }
+            if (matrix.InvokeRequired) {
+                matrix.Invoke(new WaitCallback(CreateMObjectMenu), obj);
+                return;
+            }
             BarSubItem mobjectMenu = obj as BarSubItem;
             MatrixConfig mconfig = matrixConfig;
             barItem2MObject.Clear();

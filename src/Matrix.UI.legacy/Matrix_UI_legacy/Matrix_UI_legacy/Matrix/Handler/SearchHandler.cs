@@ -219,7 +219,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                     }
                     ++i;
                 }
-                if (i <= 1)
+                if (i <= 2)
                 {
                     xx = point.X + EDIT_WIDTH + GAP_WIDTH;
                 }
@@ -385,7 +385,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                     {
                         value = msc.Replace.Replace("%_" + msc.Name + "_%", value);
                     }
-                    dt.Add(msc, value);
+                    dt.Add(msc, System.Security.SecurityElement.Escape(value));
                 }
             }
             StringBuilder sb = new StringBuilder();

@@ -18,7 +18,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Object
         public Color Color
         {
             get {
-                return ColorTranslator.FromWin32(_intColor);
+                return _Color.IsEmpty ? ColorTranslator.FromWin32(_intColor) : _Color;
             }
             set {
                 _Color = value;

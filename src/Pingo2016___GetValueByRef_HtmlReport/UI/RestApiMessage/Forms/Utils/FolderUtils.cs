@@ -26,7 +26,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Utils
 
         private static void InitFolders() {
             ATSFeedMessage msg = DBCacheManager.Instance.GetCacheDate(CacheTables.Global)as ATSFeedMessage;
-            folders.Clear();
+            List<string> list = new List<string>();
             if (msg.GetHeaderField("Code").GetFieldValue().Equals("0000") ) {
                 
                 while (msg.NextComponent()!=null)
@@ -38,12 +38,13 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Utils
                             case "SHORTNAME":
                                 name = field.GetFieldValue();
                                 if (!String.IsNullOrEmpty(name))
-                                    folders.Add(name);
+                                    list.Add(name);
                                 break;
                         }
                     }
                 }
             }
+            folders = list;
         }
 
         public System.Collections.Generic.List<String> GetFolders()

@@ -71,7 +71,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Utils
                 startIdx += startNode.Length;
 
                 int endIdx = src.IndexOf(endNode, startIdx);
-                if (endIdx > startIdx)
+                if (endIdx >= startIdx)
                 {
                     start = endIdx;
                     return src.Substring(startIdx, endIdx - startIdx);

@@ -229,6 +229,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
         void Matrix_Disposed(object sender, EventArgs e)
         {
             Brivalin.Pingo.Utils.UI.Matrix.Link.ManagerMatrixs.Instant.CancelMatrix(this);
+            Brivalin.Frame.Utils.ThemeAndMainColor.ThemeChanged -= new EventHandler<Brivalin.Frame.Utils.StyleEventArgs>(ThemeAndMainColor_ThemeChanged);
             this.dataHandler = null;
         }
 
@@ -453,8 +454,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                         SetMatrixObject(mobj);
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message);
                 }
             }
         }
@@ -476,8 +478,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                 {
                     mobjHandler.SaveMObject(matrixObject, fileName);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message);
                 }
             }
 
@@ -556,6 +559,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
         public bool Copy()
         {
             GridView.CopyToClipboard();
+            m_bIsCopy = true;
             return m_bIsCopy;
         }
 
@@ -763,9 +767,12 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
 
                 Set(Brivalin.Frame.Language.LanguageHandler.CurrentLanguage);
 
-                foreach (MatrixObject mo in matrixConfig.Objects)
+                if (matrixConfig != null)
                 {
-                    Brivalin.Pingo.Utils.UI.Matrix.Link.ManagerMatrixs.Instant.RegisterMatrix(this, mo.Name);
+                    foreach (MatrixObject mo in matrixConfig.Objects)
+                    {
+                        Brivalin.Pingo.Utils.UI.Matrix.Link.ManagerMatrixs.Instant.RegisterMatrix(this, mo.Name);
+                    }
                 }
             }
         }
@@ -1134,6 +1141,10 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
         {
             foreach (MatrixStyle ms in matrixConfig.Style)
             {
+                if (ms.StytleType == StytleType.Cel && ms.ColName != colum.FieldName)
+                {
+                    continue;
+                }
                 if (ms.StytleType == StytleType.Colum)
                 {
                     if (ms.ColName.CompareTo(colum.FieldName) == 0)
@@ -1145,7 +1156,8 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                 else
                 {
                     object value = this.GridView.GetRowCellValue(rowIndex, ms.ColName);
-                    if (value != null)
+                    decimal dv;
+                    if (value != null && (ms.ValueDataType != ValueDataType.Decimal || decimal.TryParse(value.ToString(), out dv)))
                     {
                         //等于 指标值等于输入的值
                         if (ms.Op == Option.Equal)

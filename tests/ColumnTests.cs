@@ -182,11 +182,11 @@ namespace Tests
                 Assert.Equal("Deal / Id|Deal / Kind|Amounts / Price|Amounts / Cost", Headers(m));
 
                 Click(m, "ID", "Columns", "Deal");
-                Assert.False(m.MatrixObject.BundByName("Main").Visible);
+                Assert.False(m.MatrixObject.BandByName("Main").Visible);
                 Assert.Equal("Amounts / Price|Amounts / Cost", Headers(m));
 
                 Click(m, "P", "Columns", "Deal");
-                Assert.True(m.MatrixObject.BundByName("Main").Visible);
+                Assert.True(m.MatrixObject.BandByName("Main").Visible);
                 Assert.Equal("Deal / Id|Deal / Kind|Amounts / Price|Amounts / Cost", Headers(m));
                 Assert.Equal("C|B|A", Cells(m, "ID"));   // the banded field's SortOrder
 

@@ -43,7 +43,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
 
         MatrixConfig matrixConfig;
         MatrixObject matrixObject;
-        Utils.ColumColorSet set;
+        Utils.ColumnColorSet colorSet;
 
         bool isStart = false;
        
@@ -254,7 +254,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
 
             }
             matrixObject = mobj.Clone() as MatrixObject;
-            set = new Utils.ColumColorSet(matrixObject.Name);
+            colorSet = new Utils.ColumnColorSet(matrixObject.Name);
             if (matrixObject.ViewType == GridViewType.GridView)
             {
                 gridControl1.MainView = this.gridView1;
@@ -1073,8 +1073,8 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             }
             try
             {
-                set.ChageCellStytle(e);
-                ChageRowCellStytle(e);
+                colorSet.ChangeCellStyle(e);
+                ChangeRowCellStyle(e);
             }
             catch (Exception ex)
             {
@@ -1082,12 +1082,12 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             }
         }
 
-        private void ChageRowCellStytle(RowCellStyleEventArgs e)
+        private void ChangeRowCellStyle(RowCellStyleEventArgs e)
         {
             MatrixStyle ms = null;
-            if (GetMatrixStytle(e.RowHandle, e.Column, out ms) && ms != null)
+            if (GetMatrixStyle(e.RowHandle, e.Column, out ms) && ms != null)
             {
-                if (ms.StytleType == StytleType.Row)
+                if (ms.StyleType == StyleType.Row)
                 {
                     if (ms.BackOrFore == AppColorType.BackColor)
                     {
@@ -1098,7 +1098,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                         e.Appearance.ForeColor = ms.ColorInt.Color;
                     }
                 }
-                else if (ms.StytleType == StytleType.Cel || ms.StytleType == StytleType.Colum)
+                else if (ms.StyleType == StyleType.Cel || ms.StyleType == StyleType.Colum)
                 {
                     if (e.Column.FieldName == ms.ColName)
                     {
@@ -1137,19 +1137,19 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             return -1;
         }
 
-        private bool GetMatrixStytle(int rowIndex, GridColumn colum, out MatrixStyle _MatrixStyle)
+        private bool GetMatrixStyle(int rowIndex, GridColumn column, out MatrixStyle matrixStyle)
         {
             foreach (MatrixStyle ms in matrixConfig.Style)
             {
-                if (ms.StytleType == StytleType.Cel && ms.ColName != colum.FieldName)
+                if (ms.StyleType == StyleType.Cel && ms.ColName != column.FieldName)
                 {
                     continue;
                 }
-                if (ms.StytleType == StytleType.Colum)
+                if (ms.StyleType == StyleType.Colum)
                 {
-                    if (ms.ColName.CompareTo(colum.FieldName) == 0)
+                    if (ms.ColName.CompareTo(column.FieldName) == 0)
                     {
-                        _MatrixStyle = ms;
+                        matrixStyle = ms;
                         return true;
                     }
                 }
@@ -1164,7 +1164,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                         {
                             if (CompareValue(value.ToString(), ms.ValueDataType, ms.Value) == 0)
                             {
-                                _MatrixStyle = ms;
+                                matrixStyle = ms;
                                 return true;
                             }
                         }
@@ -1173,7 +1173,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                         {
                             if (CompareValue(value.ToString(), ms.ValueDataType, ms.Value) >= 0)
                             {
-                                _MatrixStyle = ms;
+                                matrixStyle = ms;
                                 return true;
                             }
                         }
@@ -1182,7 +1182,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                         {
                             if (CompareValue(value.ToString(), ms.ValueDataType, ms.Value) < 0)
                             {
-                                _MatrixStyle = ms;
+                                matrixStyle = ms;
                                 return true;
                             }
                         }
@@ -1191,7 +1191,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                         {
                             if (CompareValue(value.ToString(), ms.ValueDataType, ms.Value) <= 0)
                             {
-                                _MatrixStyle = ms;
+                                matrixStyle = ms;
                                 return true;
                             }
                         }
@@ -1207,7 +1207,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                                     if (CompareValue(value.ToString(), ms.ValueDataType, strs[0]) > 0
                                              && CompareValue(value.ToString(), ms.ValueDataType, strs[1]) < 0)
                                     {
-                                        _MatrixStyle = ms;
+                                        matrixStyle = ms;
                                         return true;
                                     }
                                 }
@@ -1225,7 +1225,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                                     if (CompareValue(value.ToString(), ms.ValueDataType, strs[0]) < 0
                                             || CompareValue(value.ToString(), ms.ValueDataType, strs[1]) > 0)
                                     {
-                                        _MatrixStyle = ms;
+                                        matrixStyle = ms;
                                         return true;
                                     }
                                 }
@@ -1243,7 +1243,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                                     if (CompareValue(value.ToString(), ms.ValueDataType, strs[0]) >= 0
                                             && CompareValue(value.ToString(), ms.ValueDataType, strs[1]) <= 0)
                                     {
-                                        _MatrixStyle = ms;
+                                        matrixStyle = ms;
                                         return true;
                                     }
                                 }
@@ -1261,7 +1261,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                                     if (CompareValue(value.ToString(), ms.ValueDataType, strs[0]) <= 0
                                             || CompareValue(value.ToString(), ms.ValueDataType, strs[1]) >= 0)
                                     {
-                                        _MatrixStyle = ms;
+                                        matrixStyle = ms;
                                         return true;
                                     }
                                 }
@@ -1272,14 +1272,14 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                         {
                             if (Regex.IsMatch(value.ToString(), ms.Value))
                             {
-                                _MatrixStyle = ms;
+                                matrixStyle = ms;
                                 return true;
                             }
                         }
                     }
                 }
             }
-            _MatrixStyle = null;
+            matrixStyle = null;
             return false;
         }
         #endregion

@@ -34,7 +34,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         private Dictionary<String, GridColumn> gridColumnDic;
         private Dictionary<String, GridBand> gridBandDic;
         private Dictionary<DXMenuCheckItem, MatrixField> tempCheckDic;
-        private Dictionary<DXMenuCheckItem, MatrixGridBund> tempBundCheckDic;
+        private Dictionary<DXMenuCheckItem, MatrixGridBand> tempBandCheckDic;
 
         private string insertColName = null;
 
@@ -43,7 +43,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             matrix = m;
             gridColumnDic = new Dictionary<string, GridColumn>();
             tempCheckDic = new Dictionary<DXMenuCheckItem, MatrixField>();
-            tempBundCheckDic = new Dictionary<DXMenuCheckItem, MatrixGridBund>();
+            tempBandCheckDic = new Dictionary<DXMenuCheckItem, MatrixGridBand>();
             gridBandDic = new Dictionary<string, GridBand>();
         }
 
@@ -262,8 +262,8 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
             for (int i = 0; i < matrixObject.GridBounds.Count; i++)
             {
-                MatrixGridBund matrixGridBund = matrixObject.GridBounds[i];
-                matrixGridBund.index = i;
+                MatrixGridBand matrixGridBand = matrixObject.GridBounds[i];
+                matrixGridBand.index = i;
             }
 
             for (int i = 0; i < matrixObject.Fields.Count; i++)
@@ -328,19 +328,19 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
             for (int i = 0; i < matrixObject.GridBounds.Count; i++)
             {
-                MatrixGridBund matrixGridBund = matrixObject.GridBounds[i];
+                MatrixGridBand matrixGridBand = matrixObject.GridBounds[i];
 
                 GridBand band = new GridBand();
 
-                gridBandDic.Add(matrixGridBund.Name, band);
+                gridBandDic.Add(matrixGridBand.Name, band);
 
-                band.Name = matrixGridBund.Name;
-                band.Caption = matrixGridBund.DisplayName;
-                band.Visible = matrixGridBund.Visible;
+                band.Name = matrixGridBand.Name;
+                band.Caption = matrixGridBand.DisplayName;
+                band.Visible = matrixGridBand.Visible;
                 band.AppearanceHeader.Options.UseTextOptions = true;
                 band.AppearanceHeader.TextOptions.HAlignment = HorzAlignment.Center;
 
-                List<String> columnNames = matrixGridBund.GetSubColumns();
+                List<String> columnNames = matrixGridBand.GetSubColumns();
                 foreach (String columnName in columnNames)
                 {
                     BandedGridColumn column = gridColumnDic[columnName] as BandedGridColumn;
@@ -437,7 +437,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 columnMenu.Items.Add(columns);
 
                 tempCheckDic.Clear();
-                tempBundCheckDic.Clear();
+                tempBandCheckDic.Clear();
 
                 foreach (GridColumn column in gridView.Columns)
                 {
@@ -465,7 +465,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                             menuCheckItem.Checked = band.Visible;
                             menuCheckItem.Click += new EventHandler(BandedGridViewColumnVisible_Click);
 
-                            tempBundCheckDic.Add(menuCheckItem, matrixObject.BundByName(band.Name));
+                            tempBandCheckDic.Add(menuCheckItem, matrixObject.BandByName(band.Name));
 
                             columns.Items.Add(menuCheckItem);
                         }
@@ -536,10 +536,10 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         private void BandedGridViewColumnVisible_Click(object sender, EventArgs e)
         {
             DXMenuCheckItem item = sender as DXMenuCheckItem;
-            if (item != null && tempBundCheckDic.ContainsKey(item))
+            if (item != null && tempBandCheckDic.ContainsKey(item))
             {
-                SetColumnVisible(tempBundCheckDic[item], item.Checked);
-                tempBundCheckDic[item].Visible = item.Checked;
+                SetColumnVisible(tempBandCheckDic[item], item.Checked);
+                tempBandCheckDic[item].Visible = item.Checked;
             }
         }
 
@@ -552,7 +552,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             }
         }
 
-        private void SetColumnVisible(MatrixGridBund matrixField, Boolean b)
+        private void SetColumnVisible(MatrixGridBand matrixField, Boolean b)
         {
             matrixField.Visible = b;
             if (gridBandDic.ContainsKey(matrixField.Name))

@@ -111,9 +111,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Object
             return false;
         }
 
-        //用于存放栏位合并Bund对象
-        private List<MatrixGridBund> gridBounds;
-        public List<MatrixGridBund> GridBounds
+        //用于存放栏位合并Band对象
+        private List<MatrixGridBand> gridBounds;
+        public List<MatrixGridBand> GridBounds
         {
             get { return gridBounds; }
             set { gridBounds = value; }
@@ -294,7 +294,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Object
             filters = new List<MatrixFilter>();
             menuItems = new List<MatrixMenuItem>();
             searchConditions = new List<MatrixSearchCondition>();
-            gridBounds = new List<MatrixGridBund>();
+            gridBounds = new List<MatrixGridBand>();
         }
 
         private List<MatrixField> keys = null;
@@ -350,15 +350,15 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Object
                 return null;
         }
 
-        public MatrixGridBund BundByName(string name)
+        public MatrixGridBand BandByName(string name)
         {
             if (GridBounds != null)
             {
-                foreach (MatrixGridBund bund in GridBounds)
+                foreach (MatrixGridBand band in GridBounds)
                 {
-                    if (bund.Name == name)
+                    if (band.Name == name)
                     {
-                        return bund;
+                        return band;
                     }
                 }
             }
@@ -478,7 +478,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Object
                 mo.SearchConditions.Add(msc);
             }
 
-            foreach (MatrixGridBund mgb in GridBounds)
+            foreach (MatrixGridBand mgb in GridBounds)
             {
                 mo.GridBounds.Add(mgb);
             }

@@ -43,17 +43,17 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Object
             set{colName = value;}
         }
 
-        StytleType stytleType = StytleType.Row;
-        [XmlAttribute]
-        public StytleType StytleType{
-            get { return stytleType; }
-            set { stytleType = value; }
+        StyleType styleType = StyleType.Row;
+        [XmlAttribute("StytleType")]
+        public StyleType StyleType{
+            get { return styleType; }
+            set { styleType = value; }
         }
 
         [XmlIgnore]
-        public ClolorInt ColorInt {
+        public ColorInt ColorInt {
             get {
-                return new ClolorInt(_IntColor);
+                return new ColorInt(_IntColor);
             }
         }
 

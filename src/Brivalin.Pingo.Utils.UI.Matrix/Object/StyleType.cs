@@ -2,7 +2,7 @@ using System;
 
 namespace Brivalin.Pingo.Utils.UI.Matrix.Object
 {
-	public enum StytleType
+	public enum StyleType
 	{
 		Row,
 		Cel,

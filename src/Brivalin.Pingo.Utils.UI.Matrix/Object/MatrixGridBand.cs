@@ -6,7 +6,7 @@ using Brivalin.Frame.Language;
 namespace Brivalin.Pingo.Utils.UI.Matrix.Object
 {
     [XmlType("MGridBound")]
-    public class MatrixGridBund:LanguageObjectNew
+    public class MatrixGridBand:LanguageObjectNew
     {
         List<string> _Columns= new List<string>();
         private bool visible=true; //需要被隐藏的列

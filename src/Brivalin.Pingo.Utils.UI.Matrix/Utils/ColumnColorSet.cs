@@ -4,14 +4,14 @@ using System.Drawing;
 
 namespace Brivalin.Pingo.Utils.UI.Matrix.Utils
 {
-    public class ColumColorSet
+    public class ColumnColorSet
     {
-        private String ModuelName = "";
-        public ColumColorSet(String moduleName) {
-            this.ModuelName = moduleName;
+        private String moduleName = "";
+        public ColumnColorSet(String moduleName) {
+            this.moduleName = moduleName;
         }
 
-        private void setColor(DevExpress.XtraGrid.Views.Grid.RowCellStyleEventArgs e)
+        private void SetColor(DevExpress.XtraGrid.Views.Grid.RowCellStyleEventArgs e)
         {
             if (e == null || e.CellValue == null)
             {
@@ -64,19 +64,19 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Utils
         }
 
 
-        public void ChageCellStytle(RowCellStyleEventArgs e) {
-            switch (ModuelName) {
+        public void ChangeCellStyle(RowCellStyleEventArgs e) {
+            switch (moduleName) {
                 case "DealBlotter":
-                    if (e.Column.FieldName == "TRADESTATUS_NEW") setColor(e);
+                    if (e.Column.FieldName == "TRADESTATUS_NEW") SetColor(e);
                     break;
                 case "ExpectedFlowEventBlotter":
-                    if (e.Column.FieldName == "STATUS") setColor(e);
+                    if (e.Column.FieldName == "STATUS") SetColor(e);
                     break;
                 case "TradeEventBlotter":
-                    if (e.Column.FieldName == "STATUS") setColor(e);
+                    if (e.Column.FieldName == "STATUS") SetColor(e);
                     break;
                 case "ExpectedFlowBlotter":
-                    if (e.Column.FieldName == "AUDITSTATE") setColor(e);
+                    if (e.Column.FieldName == "AUDITSTATE") SetColor(e);
                     break;
             }
         }

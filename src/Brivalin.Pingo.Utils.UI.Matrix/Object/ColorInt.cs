@@ -3,11 +3,11 @@ using System.Drawing;
 
 namespace Brivalin.Pingo.Utils.UI.Matrix.Object
 {
-    public class ClolorInt
+    public class ColorInt
     {
         int _intColor = 0;
 
-        public ClolorInt(int _intColor) { 
+        public ColorInt(int _intColor) { 
             this._intColor = _intColor;
         }
         private Color _Color;

@@ -102,7 +102,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             get { return this.imageCollection1; }
         }
 
-        string m_TableColumsParams = "";
+        string m_TableColumnsParams = "";
         string m_TableFormatParams = "";
 
         bool isLoaded = false;
@@ -154,13 +154,13 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                 customOptionHandler = new CustomOptionHandler(this);
                 searchHandler = new SearchHandler(this);
 
-                menuItemHandler.Registor("nameLabel", tblName, toolbar.LinksPersistInfo[0]);
-                menuItemHandler.Registor("refreshButton", tbiRefresh, toolbar.LinksPersistInfo[1]);
-                menuItemHandler.Registor("exportButton", tbiExport, toolbar.LinksPersistInfo[2]);
-                menuItemHandler.Registor("popupButton", tbiPopup, toolbar.LinksPersistInfo[3]);
-                menuItemHandler.Registor("templateMenu", tbsTemplates, toolbar.LinksPersistInfo[4]);
-                menuItemHandler.Registor("styleMenu", tbsStyle, toolbar.LinksPersistInfo[6]);
-                menuItemHandler.Registor("theFirst200Button", tbiFirst, toolbar.LinksPersistInfo[5]);
+                menuItemHandler.Register("nameLabel", tblName, toolbar.LinksPersistInfo[0]);
+                menuItemHandler.Register("refreshButton", tbiRefresh, toolbar.LinksPersistInfo[1]);
+                menuItemHandler.Register("exportButton", tbiExport, toolbar.LinksPersistInfo[2]);
+                menuItemHandler.Register("popupButton", tbiPopup, toolbar.LinksPersistInfo[3]);
+                menuItemHandler.Register("templateMenu", tbsTemplates, toolbar.LinksPersistInfo[4]);
+                menuItemHandler.Register("styleMenu", tbsStyle, toolbar.LinksPersistInfo[6]);
+                menuItemHandler.Register("theFirst200Button", tbiFirst, toolbar.LinksPersistInfo[5]);
 
                 this.dataHandler = new DataHandler(this);
                 this.mqDataSource = new MQDataSource(this.dataHandler);
@@ -189,7 +189,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             try
             {
 
-                columnsHandler.SetTableColumsParam(m_TableColumsParams);
+                columnsHandler.SetTableColumnsParam(m_TableColumnsParams);
 
             }
             catch (Exception ex)
@@ -201,9 +201,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             Brivalin.Frame.Utils.ThemeAndMainColor.ThemeChanged += new EventHandler<Brivalin.Frame.Utils.StyleEventArgs>(ThemeAndMainColor_ThemeChanged);
             ThemeAndMainColor_ThemeChanged(null, null);
             columnsHandler.SetTableFormatParam(m_TableFormatParams);
-            if (toolbarVisable >= 0)
+            if (toolbarVisible >= 0)
             {
-                toolbar.Visible = toolbarVisable == 1;
+                toolbar.Visible = toolbarVisible == 1;
             }
         }
      
@@ -243,7 +243,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
 
             if (matrixObject != null)
             {
-                UnsuscribeMethod();
+                UnsubscribeMethods();
 
                 dataHandler.Clear();
                 filterHandler.Clear();
@@ -285,7 +285,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             {
                 filterHandler.InitFilters();
             }
-            RegistorMethods();
+            RegisterMethods();
 
             SubscribeMethods();
 
@@ -327,7 +327,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             }
         }
 
-        void UnsuscribeMethod()
+        void UnsubscribeMethods()
         {
             foreach (MatrixMethod method in MatrixObject.Methods)
             {
@@ -354,7 +354,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                     if (method.Source.Type == MatrixSourceType.MQ)
                     {
                         string id = mqDataSource.Subscribe(method.Source.Value);
-                        dataHandler.RegistorMethod(id, method);
+                        dataHandler.RegisterMethod(id, method);
                     }
                 }
                 catch (System.Exception ex)
@@ -365,13 +365,13 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             }
         }
 
-        void RegistorMethods()
+        void RegisterMethods()
         {
-            this.dataHandler.RegistorMethod(this.MatrixObject.RefreshMethod);
+            this.dataHandler.RegisterMethod(this.MatrixObject.RefreshMethod);
 
             foreach (MatrixMethod method in MatrixObject.Methods)
             {
-                dataHandler.RegistorMethod(method);
+                dataHandler.RegisterMethod(method);
             }
         }
 
@@ -598,7 +598,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                 sb.Append("<Args Type='Content'> <Value>");
                 sb.Append(matrixConfigStr.Substring(matrixConfigStr.IndexOf("<MatrixConfig>")));
                 sb.Append("</Value> ");
-                sb.Append(this.columnsHandler.GetTableColumsParam());
+                sb.Append(this.columnsHandler.GetTableColumnsParam());
                 sb.Append(this.columnsHandler.GetTableFormatParam());
                 sb.Append("<ToolBarVisiable>" + this.toolbar.Visible.ToString() + "</ToolBarVisiable>");
                 sb.Append("</Args>");
@@ -670,7 +670,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             }
         }
 
-        int toolbarVisable = -1;
+        int toolbarVisible = -1;
         public void SetParameter(string strParameter)
         {
 
@@ -683,7 +683,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                 XmlNode cols = root.SelectSingleNode("ColumnsViews");
                 if (cols != null)
                 {
-                    m_TableColumsParams = cols.OuterXml;
+                    m_TableColumnsParams = cols.OuterXml;
 
                 }
                 XmlNode table = root.SelectSingleNode("Table");
@@ -696,7 +696,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                 {
                     try
                     {
-                        this.toolbarVisable = bool.Parse(toolbarNode.InnerText) ? 1 : 0;
+                        this.toolbarVisible = bool.Parse(toolbarNode.InnerText) ? 1 : 0;
                     }
                     catch
                     {
@@ -724,7 +724,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                     case ArgsType.WebService:
                     case ArgsType.WebServiceAll:
                         strs = valueStr.Split(':');
-                        _MatrixConfig = InvokeUtil.InvokeWebServise(strs[0], strs[1], null);
+                        _MatrixConfig = InvokeUtil.InvokeWebService(strs[0], strs[1], null);
                         break;
                     case ArgsType.File:
                     case ArgsType.FileAll:
@@ -761,7 +761,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                     case ArgsType.WebServiceAll://多例模式，webservies：返回的mqconfig的xml值
                     case ArgsType.FileAll://多例模式，配置文件（mqconfig）
                     case ArgsType.ContentAll://多例模式，配置内容（mqconfig）
-                        HandleMutiMatrix();
+                        HandleMultiMatrix();
                         break;
                 }
 
@@ -798,7 +798,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
         }
         bool loadTempMatrix = false;
         MatrixObject tempMatrix = null;
-        void HandleMutiMatrix()
+        void HandleMultiMatrix()
         {
             mobjHandler.CreateMenu(tbsTemplates, matrixConfig);
             SetMatrixObject(new MatrixObject());
@@ -1307,7 +1307,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                     sb.Append("<Args Type='Content'> <Value>");
                     sb.Append(matrixConfigStr.Substring(matrixConfigStr.IndexOf("<MatrixConfig>")));
                     sb.Append("</Value> ");
-                    sb.Append(this.columnsHandler.GetTableColumsParam());
+                    sb.Append(this.columnsHandler.GetTableColumnsParam());
                     sb.Append(this.columnsHandler.GetTableFormatParam());
                     sb.Append("<ToolBarVisiable>" + this.toolbar.Visible.ToString() + "</ToolBarVisiable>");
                     sb.Append("</Args>");
@@ -1332,7 +1332,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                     XmlNode cols = root.SelectSingleNode("ColumnsViews");
                     if (cols != null)
                     {
-                        m_TableColumsParams = cols.OuterXml;
+                        m_TableColumnsParams = cols.OuterXml;
 
                     }
                     XmlNode table = root.SelectSingleNode("Table");
@@ -1345,7 +1345,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                     {
                         try
                         {
-                            this.toolbarVisable = bool.Parse(toolbarNode.InnerText) ? 1 : 0;
+                            this.toolbarVisible = bool.Parse(toolbarNode.InnerText) ? 1 : 0;
                         }
                         catch
                         {
@@ -1375,7 +1375,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                         case ArgsType.WebService:
                         case ArgsType.WebServiceAll:
                             strs = valueStr.Split(':');
-                            _MatrixConfig = InvokeUtil.InvokeWebServise(strs[0], strs[1], null);
+                            _MatrixConfig = InvokeUtil.InvokeWebService(strs[0], strs[1], null);
                             break;
                         case ArgsType.File:
                         case ArgsType.FileAll:
@@ -1412,7 +1412,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                         case ArgsType.WebServiceAll://多例模式，webservies：返回的mqconfig的xml值
                         case ArgsType.FileAll://多例模式，配置文件（mqconfig）
                         case ArgsType.ContentAll://多例模式，配置内容（mqconfig）
-                            HandleMutiMatrix();
+                            HandleMultiMatrix();
                             break;
                     }
 

@@ -74,11 +74,11 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Edit {
                     break;
                 case MatrixSourceType.WebService:
                     string[] ss = method.Source.Value.Split(':');
-                    comboValue = InvokeUtil.InvokeWebServise(ss[0], ss[1], null);
+                    comboValue = InvokeUtil.InvokeWebService(ss[0], ss[1], null);
                     break;
                 case MatrixSourceType.UrlData:
                     string[] urlString = method.Source.Value.Split(':');
-                    comboValue = InvokeUtil.InvokeUrlServise(urlString[0], urlString[1], null);
+                    comboValue = InvokeUtil.InvokeUrlService(urlString[0], urlString[1], null);
                     break;
                 case MatrixSourceType.EN_CN_String:
                     comboValue = method.Source.Value;

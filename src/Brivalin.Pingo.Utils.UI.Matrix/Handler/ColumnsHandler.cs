@@ -114,7 +114,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             }
         }
 
-        public string GetTableColumsParam()
+        public string GetTableColumnsParam()
         {
             string xml = Brivalin.Common.Format.FormatObject.GetGridColumnsViewState(matrix.GridView);
             xml = xml.Replace("<FilterString>", "<FilterString><![CDATA[");
@@ -122,11 +122,11 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             return xml;
         }
 
-        public void SetTableColumsParam(string strColumsXml)
+        public void SetTableColumnsParam(string strColumnsXml)
         {
             try
             {
-                Brivalin.Common.Format.FormatObject.SetGridColumnsViewState(strColumsXml, matrix.GridView);
+                Brivalin.Common.Format.FormatObject.SetGridColumnsViewState(strColumnsXml, matrix.GridView);
             }
             catch (Exception exception)
             {

@@ -131,7 +131,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             _fieldNameList = null;
         }
 
-        internal void RegistorMethod(string key, MatrixMethod method)
+        internal void RegisterMethod(string key, MatrixMethod method)
         {
             if (method == null || method.Source == null)
                 return;
@@ -167,12 +167,12 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         /// 注册方法
         /// </summary>
         /// <param name="method"></param>
-        internal void RegistorMethod(MatrixMethod method)
+        internal void RegisterMethod(MatrixMethod method)
         {
             if (method == null || method.Source == null)
                 return;
 
-            RegistorMethod(method.Source.Value, method);
+            RegisterMethod(method.Source.Value, method);
         }
 
         public void WebServiceData(string str)
@@ -547,7 +547,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             return true;
         }
 
-        private void ExcuteXmlMsg(string msg, MatrixMethod method, bool flag)
+        private void ExecuteXmlMsg(string msg, MatrixMethod method, bool flag)
         {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(msg);
@@ -659,21 +659,21 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                     {
                         if ("Y".Equals(LocalEnv.UserInfo.IsBranch))
                         {
-                            string bracnh = GetText(subDoc, "//BRANCH");
+                            string branch = GetText(subDoc, "//BRANCH");
                             string orgId = "";
-                            if (!string.IsNullOrEmpty(bracnh) && !"".Equals(bracnh))
+                            if (!string.IsNullOrEmpty(branch) && !"".Equals(branch))
                             {
-                                if (!LocalEnv.UserInfo.BranchName.Equals(bracnh))
+                                if (!LocalEnv.UserInfo.BranchName.Equals(branch))
                                 {
                                     continue;
                                 }
                                 else
                                 {
-                                    bracnh = GetText(subDoc, "//BRANCHESSHORTNAME");
+                                    branch = GetText(subDoc, "//BRANCHESSHORTNAME");
 
-                                    if (!string.IsNullOrEmpty(bracnh) && !"".Equals(bracnh))
+                                    if (!string.IsNullOrEmpty(branch) && !"".Equals(branch))
                                     {
-                                        if (!LocalEnv.UserInfo.BranchName.Equals(bracnh))
+                                        if (!LocalEnv.UserInfo.BranchName.Equals(branch))
                                         {
                                             continue;
                                         }
@@ -725,25 +725,25 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                             row = new InnerRecord();
                             row.Key = key;
 
-                            int rowHandler;
+                            int rowIndex;
 
                             if (flag)
                             {
                                 // 新行插入顶部，原有行下移
                                 foreach (TempRowUpdate moved in updateRowDic.Values)
                                 {
-                                    moved.RowHandler++;
+                                    moved.RowIndex++;
                                 }
 
-                                rowHandler = matrix.DataSource.Insert(row);
+                                rowIndex = matrix.DataSource.Insert(row);
                             }
                             else
                             {
-                                rowHandler = matrix.DataSource.Add(row);
+                                rowIndex = matrix.DataSource.Add(row);
                             }
 
                             // 提示新建行
-                            rowUpdate = new TempRowUpdate(rowHandler, 0, flag);
+                            rowUpdate = new TempRowUpdate(rowIndex, 0, flag);
 
                             updateRowDic.Add(key, rowUpdate);
                             dataDic.Add(key, row);
@@ -838,11 +838,11 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
             if (tempMsg.IsTable)
             {
-                ExcuteUrlMsg(tempMsg.MsgListTable, method, isMQMsg);
+                ExecuteUrlMsg(tempMsg.MsgListTable, method, isMQMsg);
             }
             else
             {
-                ExcuteXmlMsg(msg, method, isMQMsg);
+                ExecuteXmlMsg(msg, method, isMQMsg);
             }
 
             DateTime t2 = DateTime.Now;
@@ -856,7 +856,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         private List<string> _fieldNameList = null;
         private MatrixUpdate _fieldNameUpdate = null;
 
-        private void ExcuteUrlMsg(List<Hashtable> msg, MatrixMethod method, bool isMQMsg)
+        private void ExecuteUrlMsg(List<Hashtable> msg, MatrixMethod method, bool isMQMsg)
         {
             index1 = 0;
             index2 = 0;
@@ -1257,7 +1257,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                         {
 
                             string[] source = obj.RefreshMethod.Source.Value.Split(new char[] { ':' });
-                            string str = InvokeUtil.InvokeWebServise(source[0], source[1], new object[] { queryValues });
+                            string str = InvokeUtil.InvokeWebService(source[0], source[1], new object[] { queryValues });
 
 
                             HandleMessage(new TempMsg(obj.RefreshMethod.Source.Value, str));
@@ -1279,7 +1279,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                         {
 
                             string[] source = obj.RefreshMethod.Source.Value.Split(new char[] { ':' });
-                            List<Hashtable> msgs = InvokeUtil.InvokeUrlServise(source[0], source[1], new object[] { queryValues });
+                            List<Hashtable> msgs = InvokeUtil.InvokeUrlService(source[0], source[1], new object[] { queryValues });
 
                             int groupCount = msgs.Count > 200 ? msgs.Count / 200 + 1 : 1;
                             List<Hashtable>[] groupMsgs = new List<Hashtable>[groupCount];
@@ -1394,7 +1394,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                             string[] source = obj.RefreshMethod.Source.Value.Split(new char[] { ':' });
 
                             LoggerManager.Instance().GetRootLogger().Debug("Begin select:" + (DateTime.Now.Ticks / 10000));
-                            string str = InvokeUtil.InvokeWebServise(source[0], source[1], new object[] { queryValues });
+                            string str = InvokeUtil.InvokeWebService(source[0], source[1], new object[] { queryValues });
 
                             LoggerManager.Instance().GetRootLogger().Debug("end   select:" + (DateTime.Now.Ticks / 10000));
 
@@ -1415,7 +1415,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                         try
                         {
                             string[] source = obj.RefreshMethod.Source.Value.Split(new char[] { ':' });
-                            List<Hashtable> msgs = InvokeUtil.InvokeUrlServise(source[0], source[1], new object[] { queryValues });
+                            List<Hashtable> msgs = InvokeUtil.InvokeUrlService(source[0], source[1], new object[] { queryValues });
 
                             int groupCount = msgs.Count > 300 ? msgs.Count / 300 + 1 : 1;
                             List<Hashtable>[] groupMsgs = new List<Hashtable>[groupCount];
@@ -1492,7 +1492,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
             for (int index = updateRowList.Count - 1; index >= 0; index--)
             {
-                if (rowIndex == updateRowList[index].RowHandler)
+                if (rowIndex == updateRowList[index].RowIndex)
                 {
                     if ((ot - updateRowList[index].UpdateTime) >= updateRefreshTime * 10000)
                     {

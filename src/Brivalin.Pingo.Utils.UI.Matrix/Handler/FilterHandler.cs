@@ -151,7 +151,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler {
                     break;
                 case MatrixSourceType.WebService:
                     string[] wstrs = dataSource.Source.Value.Split(':');
-                    string retStr = (string)InvokeUtil.InvokeWebServise(wstrs[0], wstrs[1], null);
+                    string retStr = (string)InvokeUtil.InvokeWebService(wstrs[0], wstrs[1], null);
                     XmlDocument xdocument = new XmlDocument();
                     xdocument.XmlResolver = null;
                     xdocument.LoadXml(retStr);
@@ -270,9 +270,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler {
                     src = src.Replace("@" + field + "!", v);
                 }
             }
-            matrix.DataHandler.RegistorMethod(src, filter.FilterMethod);
+            matrix.DataHandler.RegisterMethod(src, filter.FilterMethod);
             src = matrix.MQDataSource.Subscribe(src);
-            matrix.DataHandler.RegistorMethod(src, filter.FilterMethod);
+            matrix.DataHandler.RegisterMethod(src, filter.FilterMethod);
             filterToCustomSrc[filter] = src;
          }
 

@@ -35,7 +35,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             }
             return null;
         }
-        internal void Registor(string key, BarItem barItem, LinkPersistInfo link)
+        internal void Register(string key, BarItem barItem, LinkPersistInfo link)
         {
             barItemDic.Add(key, new TempBarItem(barItem, link));
         }

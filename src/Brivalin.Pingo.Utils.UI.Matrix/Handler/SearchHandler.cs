@@ -117,7 +117,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             for (int i = 0; i < matrix.MatrixObject.SearchConditions.Count; i++)
             {
                 MatrixSearchCondition msc = matrix.MatrixObject.SearchConditions[i];
-                TmpCdtControl tmpControl = AddConditon(msc, matrix.SearchPanel);
+                TmpCdtControl tmpControl = AddCondition(msc, matrix.SearchPanel);
                 if (msc.Visible)
                 {
                     controls.Add(tmpControl);
@@ -230,7 +230,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             matrix.SearchPanel.Size = new Size(xx, yy);
         }
 
-        private TmpCdtControl AddConditon(MatrixSearchCondition msc, PanelControl panelControl)
+        private TmpCdtControl AddCondition(MatrixSearchCondition msc, PanelControl panelControl)
         {
             TmpCdtControl tmpC = new TmpCdtControl();
             tmpC.Label = new LabelControl();

@@ -4,10 +4,10 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler {
             get { return isMQMsg; }
             set { isMQMsg = value; }
         }
-        private int rowHandler;
-        public int RowHandler {
-            get { return rowHandler; }
-            set { rowHandler = value; }
+        private int rowIndex;
+        public int RowIndex {
+            get { return rowIndex; }
+            set { rowIndex = value; }
         }
         private long updateTime;
         public long UpdateTime {
@@ -16,12 +16,12 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler {
         }
         private bool isMQMsg = false;
         public TempRowUpdate (int h, long t) {
-            rowHandler = h;
+            rowIndex = h;
             updateTime = t;
             isMQMsg = false;
         }
         public TempRowUpdate (int h, long t, bool isMQMsg) {
-            rowHandler = h;
+            rowIndex = h;
             updateTime = t;
             IsMQMsg = isMQMsg;
         }

@@ -73,12 +73,12 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Utils
         /// <param name="methodName">方法名</param>
         /// <param name="args">参数列表</param>
         /// <returns>返回调用过后的内容。目前只支持调用返回ATSFeedMessage内容的方法</returns>
-        public static string InvokeWebServise(string className, string methodName, object[] args)
+        public static string InvokeWebService(string className, string methodName, object[] args)
         {
             String retstr = "";
             try
             {
-                LoggerManager.Instance().GetRootLogger().Debug("InvokeWebServise: " + className + " -- " + methodName);
+                LoggerManager.Instance().GetRootLogger().Debug("InvokeWebService: " + className + " -- " + methodName);
                 object retobj = InvokeStaticMethod(className, methodName, args);
 
                 if (retobj is string)
@@ -97,12 +97,12 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Utils
             return retstr;
 
         }
-        public static List<Hashtable> InvokeUrlServise(string className, string methodName, object[] args)
+        public static List<Hashtable> InvokeUrlService(string className, string methodName, object[] args)
         {
             List<Hashtable> retstrlist = new List<Hashtable>();
             try
             {
-                LoggerManager.Instance().GetRootLogger().Debug("InvokeUrlServise: " + className + " -- " + methodName);
+                LoggerManager.Instance().GetRootLogger().Debug("InvokeUrlService: " + className + " -- " + methodName);
                 object retobj = InvokeStaticMethod(className, methodName, args);
 
                 if (retobj is List<Hashtable>)

@@ -718,20 +718,20 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                 string valueStr = args.Value.InnerXml;
 
                 string[] strs = null;
-                string _MatrixConfig = null;
+                string configXml = null;
                 switch (args.Type)
                 {
                     case ArgsType.WebService:
                     case ArgsType.WebServiceAll:
                         strs = valueStr.Split(':');
-                        _MatrixConfig = InvokeUtil.InvokeWebService(strs[0], strs[1], null);
+                        configXml = InvokeUtil.InvokeWebService(strs[0], strs[1], null);
                         break;
                     case ArgsType.File:
                     case ArgsType.FileAll:
                         break;
                     case ArgsType.Content:
                     case ArgsType.ContentAll:
-                        _MatrixConfig = valueStr;
+                        configXml = valueStr;
                         break;
                 }
 
@@ -741,7 +741,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                     case ArgsType.WebServiceAll://多例模式，webservies：返回的mqconfig的xml值
                     case ArgsType.Content://单例模式，配置内容（mqconfig）
                     case ArgsType.ContentAll://多例模式，配置内容（mqconfig）
-                        matrixConfig = XmlUtil.Deserialize(typeof(MatrixConfig), _MatrixConfig) as MatrixConfig;
+                        matrixConfig = XmlUtil.Deserialize(typeof(MatrixConfig), configXml) as MatrixConfig;
                         break;
                     case ArgsType.File://单例模式，配置文件（mqconfig）
                     case ArgsType.FileAll://多例模式，配置文件（mqconfig）
@@ -997,9 +997,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
         {
             string fileName = "";
 
-            string tt = this.matrixObject.DisplayName ?? "";
+            string displayName = this.matrixObject.DisplayName ?? "";
 
-            fileName = Brivalin.Pingo.Utils.Public.FileUtils.SaveFileDialog(tt, title, filter);
+            fileName = Brivalin.Pingo.Utils.Public.FileUtils.SaveFileDialog(displayName, title, filter);
 
             return fileName;
         }
@@ -1369,20 +1369,20 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                     string valueStr = args.Value.InnerXml;
 
                     string[] strs = null;
-                    string _MatrixConfig = null;
+                    string configXml = null;
                     switch (args.Type)
                     {
                         case ArgsType.WebService:
                         case ArgsType.WebServiceAll:
                             strs = valueStr.Split(':');
-                            _MatrixConfig = InvokeUtil.InvokeWebService(strs[0], strs[1], null);
+                            configXml = InvokeUtil.InvokeWebService(strs[0], strs[1], null);
                             break;
                         case ArgsType.File:
                         case ArgsType.FileAll:
                             break;
                         case ArgsType.Content:
                         case ArgsType.ContentAll:
-                            _MatrixConfig = valueStr;
+                            configXml = valueStr;
                             break;
                     }
 
@@ -1392,7 +1392,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                         case ArgsType.WebServiceAll://多例模式，webservies：返回的mqconfig的xml值
                         case ArgsType.Content://单例模式，配置内容（mqconfig）
                         case ArgsType.ContentAll://多例模式，配置内容（mqconfig）
-                            matrixConfig = XmlUtil.Deserialize(typeof(MatrixConfig), _MatrixConfig) as MatrixConfig;
+                            matrixConfig = XmlUtil.Deserialize(typeof(MatrixConfig), configXml) as MatrixConfig;
                             break;
                         case ArgsType.File://单例模式，配置文件（mqconfig）
                         case ArgsType.FileAll://多例模式，配置文件（mqconfig）

@@ -656,14 +656,14 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 String testName = mf.Name;
                 if (String.IsNullOrEmpty(testName)) testName = "Column";
                 MatrixField testMF = null;
-                String nexName = testName;
+                String nextName = testName;
                 String baseName = testName;
-                int closer = 1;
+                int suffix = 1;
                 do
                 {
-                    testName = nexName;
+                    testName = nextName;
                     testMF = matrixObject.FieldByName(testName);
-                    nexName = baseName + (closer++);
+                    nextName = baseName + (suffix++);
                 } while (testMF != null);
                 mf.Name = testName;
 

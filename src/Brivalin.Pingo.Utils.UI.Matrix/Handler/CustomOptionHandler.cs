@@ -65,11 +65,11 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             if (this.matrix.MatrixObject.Option != null)
             {
                 Console.WriteLine(this.matrix.ToolBar.ItemLinks.Count.ToString() + ":" + this.matrix.ToolBar.LinksPersistInfo.Count.ToString());
-                foreach (LinkPersistInfo item1 in this.infoList)
+                foreach (LinkPersistInfo info in this.infoList)
                 {
-                    this.matrix.ToolBar.LinksPersistInfo.Remove(item1);
-                    item1.Link.Dispose();
-                    Console.WriteLine("dispose item: " + item1.Item.Caption);
+                    this.matrix.ToolBar.LinksPersistInfo.Remove(info);
+                    info.Link.Dispose();
+                    Console.WriteLine("dispose item: " + info.Item.Caption);
                 }
                 this.matrix.MatrixObject.Option.Dispose();
             }

@@ -48,7 +48,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         private System.Timers.Timer updateRefreshTimer;
         private System.Timers.Timer refreshDataTimer;
 
-        private Thread t = null;
+        private Thread parseThread = null;
 
         internal List<TempRowUpdate> UpdateRows
         {
@@ -83,9 +83,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             refreshDataTimer.Elapsed += refreshDataTimer_Elapsed;
             refreshDataTimer.AutoReset = false;
 
-            t = new Thread(ParseMsgThread);
-            t.IsBackground = true;
-            t.Start();
+            parseThread = new Thread(ParseMsgThread);
+            parseThread.IsBackground = true;
+            parseThread.Start();
 
             m.Disposed += Matrix_Disposed;
         }
@@ -115,7 +115,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         {
             updateRefreshTimer.Dispose();
             refreshDataTimer.Dispose();
-            t.Abort();
+            parseThread.Abort();
         }
 
         /// <summary>
@@ -547,7 +547,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             return true;
         }
 
-        private void ExecuteXmlMsg(string msg, MatrixMethod method, bool flag)
+        private void ExecuteXmlMsg(string msg, MatrixMethod method, bool isMQMsg)
         {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(msg);
@@ -619,19 +619,19 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
                         foreach (InnerRecord row in dataDic.Values)
                         {
-                            bool flag2 = true;
+                            bool matched = true;
                             for (int index = 0; index < keyValues.Count; index++)
                             {
                                 object obj = keyValues[index];
                                 if (!obj.Equals(row[keys[index]]))
                                 {
-                                    flag2 = false;
+                                    matched = false;
                                     break;
                                 }
                             }
 
 
-                            if (flag2)
+                            if (matched)
                             {
                                 for (int index = 0; index < fieldValues.Count; index++)
                                 {
@@ -643,7 +643,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                                 {
                                     var rowTemp = updateRowDic[row.Key];
                                     rowTemp.UpdateTime = DateTime.Now.Ticks;
-                                    rowTemp.IsMQMsg = flag;
+                                    rowTemp.IsMQMsg = isMQMsg;
                                     if (!updateRowList.Contains(rowTemp))
                                     {
                                         if (rowTemp.IsMQMsg)
@@ -719,7 +719,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
                         InnerRecord row = null;
                         TempRowUpdate rowUpdate = null;
-                        bool flag2 = false;
+                        bool isNew = false;
                         if (!dataDic.ContainsKey(key))
                         {
                             row = new InnerRecord();
@@ -727,7 +727,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
                             int rowIndex;
 
-                            if (flag)
+                            if (isMQMsg)
                             {
                                 // 新行插入顶部，原有行下移
                                 foreach (TempRowUpdate moved in updateRowDic.Values)
@@ -743,21 +743,21 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                             }
 
                             // 提示新建行
-                            rowUpdate = new TempRowUpdate(rowIndex, 0, flag);
+                            rowUpdate = new TempRowUpdate(rowIndex, 0, isMQMsg);
 
                             updateRowDic.Add(key, rowUpdate);
                             dataDic.Add(key, row);
 
-                            flag2 = true;
+                            isNew = true;
                         }
                         else
                         {
                             row = dataDic[key];
                             rowUpdate = updateRowDic[key];
-                            rowUpdate.IsMQMsg = flag;
+                            rowUpdate.IsMQMsg = isMQMsg;
                         }
 
-                        if (flag2)
+                        if (isNew)
                         {
                             foreach (MatrixField field in matrix.MatrixObject.Keys())
                             {
@@ -798,9 +798,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         }
 
 
-        int index1 = 0;
-        int index2 = 0;
-        int index3 = 0;
+        int updateCount = 0;
+        int rowCount = 0;
+        int handledCount = 0;
 
         private void HandleMessage(TempMsg tempMsg)
         {
@@ -858,9 +858,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
         private void ExecuteUrlMsg(List<Hashtable> msg, MatrixMethod method, bool isMQMsg)
         {
-            index1 = 0;
-            index2 = 0;
-            index3 = 0;
+            updateCount = 0;
+            rowCount = 0;
+            handledCount = 0;
 
             if (msg.Count <= 0)
             {
@@ -871,7 +871,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             
             foreach (MatrixUpdate update in method.Updates)
             {
-                index1++;
+                updateCount++;
                 if (_fieldNameList == null || _fieldNameUpdate != update) // 同一更新第二次开始，就不用循环了
                 {
                     _fieldNameUpdate = update;
@@ -895,8 +895,8 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 // 主要是解析为hashtable
                 foreach (System.Collections.Hashtable row in msg)
                 {
-                    index2 = msg.Count;
-                    index3++;
+                    rowCount = msg.Count;
+                    handledCount++;
                     DateTime t1 = DateTime.Now;
                     // 过滤
                     if (!CheckFilter(row))
@@ -942,31 +942,31 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                             fieldValues.Add(t);
                         }
 
-                        foreach (InnerRecord row1 in dataDic.Values)
+                        foreach (InnerRecord record in dataDic.Values)
                         {
-                            bool flag2 = true;
+                            bool matched = true;
                             for (int index = 0; index < keyValues.Count; index++)
                             {
                                 object obj = keyValues[index];
-                                if (!obj.Equals(row1[keys[index]]))
+                                if (!obj.Equals(record[keys[index]]))
                                 {
-                                    flag2 = false;
+                                    matched = false;
                                     break;
                                 }
                             }
 
-                            if (flag2)
+                            if (matched)
                             {
                                 // 关键字段完全匹配，认为找到此行，所以这时开始赋值（按照顺序，否则无法赋值）
                                 for (int index = 0; index < fieldValues.Count; index++)
                                 {
-                                    row1[_fieldNameList[index]] = fieldValues[index];
-                                    HandleAffectRow(row1, _fieldNameList[index]);
+                                    record[_fieldNameList[index]] = fieldValues[index];
+                                    HandleAffectRow(record, _fieldNameList[index]);
                                 }
 
-                                if (updateRowDic.ContainsKey(row1.Key))
+                                if (updateRowDic.ContainsKey(record.Key))
                                 {
-                                    var rowTemp = updateRowDic[row1.Key];
+                                    var rowTemp = updateRowDic[record.Key];
                                     rowTemp.UpdateTime = DateTime.Now.Ticks;
                                     rowTemp.IsMQMsg = isMQMsg;
                                     if (!updateRowList.Contains(rowTemp))
@@ -984,41 +984,41 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                     {
                         string key = GetKey(row);
 
-                        InnerRecord row1 = null;
+                        InnerRecord record = null;
                         TempRowUpdate rowUpdate = null;
-                        bool flag2 = false;
+                        bool isNew = false;
                         if (!dataDic.ContainsKey(key))
                         {
-                            row1 = new InnerRecord();
-                            row1.Key = key;
+                            record = new InnerRecord();
+                            record.Key = key;
 
-                            rowUpdate = new TempRowUpdate(matrix.DataSource.Add(row1), 0, isMQMsg);
+                            rowUpdate = new TempRowUpdate(matrix.DataSource.Add(record), 0, isMQMsg);
 
                             updateRowDic.Add(key, rowUpdate);
-                            dataDic.Add(key, row1);
+                            dataDic.Add(key, record);
 
-                            flag2 = true;
+                            isNew = true;
                         }
                         else
                         {
-                            row1 = dataDic[key];
+                            record = dataDic[key];
                             rowUpdate = updateRowDic[key];
                             rowUpdate.IsMQMsg = isMQMsg;
                         }
 
-                        if (flag2)
+                        if (isNew)
                         {
                             foreach (MatrixField field in matrix.MatrixObject.Keys())
                             {
                                 string val = row[field.Name] as string;
                                 object t = StringToFieldType(val, field);
 
-                                row1[field.Name] = t;
-                                HandleAffectRow(row1, field.Name);
+                                record[field.Name] = t;
+                                HandleAffectRow(record, field.Name);
                             }
                         }
 
-                        if (!CheckCondition(update, row1, row))
+                        if (!CheckCondition(update, record, row))
                         {
                             continue;
                         }
@@ -1038,13 +1038,13 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                             MatrixField field1 = matrix.MatrixObject.FieldByName(field);
                             object t = StringToFieldType(val, field1);
 
-                            row1[field] = t;
-                            HandleAffectRow(row1, field);
+                            record[field] = t;
+                            HandleAffectRow(record, field);
                         }
                     }
 
                     DateTime t2 = DateTime.Now;
-                    LoggerManager.Instance().GetRootLogger().Debug("T_0: >" + index1 + ">" + index2 + ">" + index3 + "> " + (t2 - t1).TotalMilliseconds);
+                    LoggerManager.Instance().GetRootLogger().Debug("T_0: >" + updateCount + ">" + rowCount + ">" + handledCount + "> " + (t2 - t1).TotalMilliseconds);
 
                 }
             }

@@ -67,15 +67,15 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 return date;
             }
             tenor = tenor.Trim();
-            string dX = tenor.Substring(tenor.Length - 1, 1);
-            string days = tenor.Substring(0, tenor.Length - 1);
-            switch (dX)
+            string unit = tenor.Substring(tenor.Length - 1, 1);
+            string amount = tenor.Substring(0, tenor.Length - 1);
+            switch (unit)
             {
                 case "D":
                 case "d":
                     {
                         int da = 0;
-                        if (!int.TryParse(days, out da))
+                        if (!int.TryParse(amount, out da))
                         {
                             da = 0;
                         }
@@ -86,7 +86,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 case "m":
                     {
                         int mon = 0;
-                        if (!int.TryParse(days, out mon))
+                        if (!int.TryParse(amount, out mon))
                         {
                             mon = 0;
                         }
@@ -97,7 +97,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 case "y":
                     {
                         int year = 0;
-                        if (!int.TryParse(days, out year))
+                        if (!int.TryParse(amount, out year))
                         {
                             year = 0;
                         }
@@ -112,7 +112,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             int maxLabelWidthLeft = 0;
             int maxLabelWidthRight = 0;
             List<TmpCdtControl> controls = new List<TmpCdtControl>();
-            int yy, xx;
+            int panelHeight, panelWidth;
             Point point = new Point(GAP_WIDTH, GAP_HEIGHT);
             for (int i = 0; i < matrix.MatrixObject.SearchConditions.Count; i++)
             {
@@ -175,8 +175,8 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                         break;
                 }
             }
-            yy = 0;
-            xx = 0;
+            panelHeight = 0;
+            panelWidth = 0;
             point.X = GAP_WIDTH;
             for (int i = 0; i < controls.Count;)
             {
@@ -221,13 +221,13 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 }
                 if (i <= 2)
                 {
-                    xx = point.X + EDIT_WIDTH + GAP_WIDTH;
+                    panelWidth = point.X + EDIT_WIDTH + GAP_WIDTH;
                 }
                 point.Y += (EDIT_HEIGHT + GAP_HEIGHT);
                 point.X = GAP_WIDTH;
             }
-            yy = point.Y;
-            matrix.SearchPanel.Size = new Size(xx, yy);
+            panelHeight = point.Y;
+            matrix.SearchPanel.Size = new Size(panelWidth, panelHeight);
         }
 
         private TmpCdtControl AddCondition(MatrixSearchCondition msc, PanelControl panelControl)

@@ -17,18 +17,18 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.InsertColumn
         public abstract object Operation(object[] args);
         public double[] ParseArgs(object[] args)
         {
-            double[] dass = new double[args.Length];
-            for (int i = 0; i < dass.Length; i++)
+            double[] values = new double[args.Length];
+            for (int i = 0; i < values.Length; i++)
             {
                 try
                 {
-                    dass[i] = double.Parse(args[i]?.ToString() ?? "");
+                    values[i] = double.Parse(args[i]?.ToString() ?? "");
                 }
                 catch
                 {
                 }
             }
-            return dass;
+            return values;
         }
     }
 }

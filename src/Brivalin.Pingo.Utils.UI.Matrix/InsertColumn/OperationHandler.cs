@@ -29,9 +29,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.InsertColumn
         {
             get
             {
-                List<string> dass = new List<string>();
-                dass.AddRange(opDic.Keys);
-                return dass;
+                List<string> keys = new List<string>();
+                keys.AddRange(opDic.Keys);
+                return keys;
             }
         }
         public static ColumnOperation OperationByKey(string key)

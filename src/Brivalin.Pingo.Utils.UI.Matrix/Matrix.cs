@@ -122,7 +122,6 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
 
         public Matrix()
         {
-            Brivalin.Pingo.Utils.UI.Matrix.Object.MatrixStyle ms = new Brivalin.Pingo.Utils.UI.Matrix.Object.MatrixStyle();
             m_FormatObject = new Brivalin.Common.Format.FormatObject();
             m_FormatObject.AddFormatListener(this);
             try
@@ -154,13 +153,13 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
                 customOptionHandler = new CustomOptionHandler(this);
                 searchHandler = new SearchHandler(this);
 
-                menuItemHandler.Register("nameLabel", tblName, toolbar.LinksPersistInfo[0]);
-                menuItemHandler.Register("refreshButton", tbiRefresh, toolbar.LinksPersistInfo[1]);
-                menuItemHandler.Register("exportButton", tbiExport, toolbar.LinksPersistInfo[2]);
-                menuItemHandler.Register("popupButton", tbiPopup, toolbar.LinksPersistInfo[3]);
-                menuItemHandler.Register("templateMenu", tbsTemplates, toolbar.LinksPersistInfo[4]);
-                menuItemHandler.Register("styleMenu", tbsStyle, toolbar.LinksPersistInfo[6]);
-                menuItemHandler.Register("theFirst200Button", tbiFirst, toolbar.LinksPersistInfo[5]);
+                menuItemHandler.Register(MenuItemHandler.NAME_LABEL, tblName, toolbar.LinksPersistInfo[0]);
+                menuItemHandler.Register(MenuItemHandler.REFRESH_BUTTON, tbiRefresh, toolbar.LinksPersistInfo[1]);
+                menuItemHandler.Register(MenuItemHandler.EXPORT_BUTTON, tbiExport, toolbar.LinksPersistInfo[2]);
+                menuItemHandler.Register(MenuItemHandler.POPUP_BUTTON, tbiPopup, toolbar.LinksPersistInfo[3]);
+                menuItemHandler.Register(MenuItemHandler.TEMPLATE_MENU, tbsTemplates, toolbar.LinksPersistInfo[4]);
+                menuItemHandler.Register(MenuItemHandler.STYLE_MENU, tbsStyle, toolbar.LinksPersistInfo[6]);
+                menuItemHandler.Register(MenuItemHandler.THEFIRST200_BUTTON, tbiFirst, toolbar.LinksPersistInfo[5]);
 
                 this.dataHandler = new DataHandler(this);
                 this.mqDataSource = new MQDataSource(this.dataHandler);

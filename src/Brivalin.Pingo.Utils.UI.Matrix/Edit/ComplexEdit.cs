@@ -43,10 +43,8 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Edit {
 
         internal string GetDisplayValue () {
             int[] rows = grid.FindSelectedRows();
-            object[] vs = null;
-            vs = GetValues(rows, valueMember);
-            string s = ArrayToString(vs, valueSplit);
-            return s;
+            object[] vs = GetValues(rows, valueMember);
+            return ArrayToString(vs, valueSplit);
         }
 
         public override void ShowPopup () {
@@ -93,7 +91,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Edit {
                 if (val == null) {
                     continue;
                 }
-                string v = val?.ToString() ?? "";
+                string v = val.ToString();
                 bool flag = false;
                 foreach (string s in strs) {
                     if (v.Equals(s)) {
@@ -101,7 +99,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Edit {
                         break;
                     }
                 }
-                row[" "] = flag;
+                row[ComplexEditGrid.SELECT_HEADER] = flag;
             }
         }
 

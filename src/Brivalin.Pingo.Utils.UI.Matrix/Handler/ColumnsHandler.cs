@@ -92,9 +92,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
         public string GetTableFormatParam()
         {
-            Brivalin.Common.Format.Table.FormatPropertyTable propertyTable = new Brivalin.Common.Format.Table.FormatPropertyTable();
-            Brivalin.Common.Format.FormatObject.GetPropertyTable(matrix.GridView, propertyTable);
-            return Brivalin.Common.Format.Table.FormatPropertyTable.Serialize(propertyTable);
+            FormatPropertyTable propertyTable = new FormatPropertyTable();
+            FormatObject.GetPropertyTable(matrix.GridView, propertyTable);
+            return FormatPropertyTable.Serialize(propertyTable);
         }
 
         public void SetTableFormatParam(string strFormatXml)
@@ -103,9 +103,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             {
                 if (!String.IsNullOrEmpty(strFormatXml))
                 {
-                    Brivalin.Common.Format.Table.FormatPropertyTable propertyTable = Brivalin.Common.Format.Table.FormatPropertyTable.Deserialize(strFormatXml);
+                    FormatPropertyTable propertyTable = FormatPropertyTable.Deserialize(strFormatXml);
                     if (propertyTable != null)
-                        Brivalin.Common.Format.FormatObject.SetPropertyTable(matrix.GridView, propertyTable);
+                        FormatObject.SetPropertyTable(matrix.GridView, propertyTable);
                 }
             }
             catch (Exception exception)
@@ -116,7 +116,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
         public string GetTableColumnsParam()
         {
-            string xml = Brivalin.Common.Format.FormatObject.GetGridColumnsViewState(matrix.GridView);
+            string xml = FormatObject.GetGridColumnsViewState(matrix.GridView);
             xml = xml.Replace("<FilterString>", "<FilterString><![CDATA[");
             xml = xml.Replace("</FilterString>", "]]></FilterString>");
             return xml;
@@ -126,7 +126,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         {
             try
             {
-                Brivalin.Common.Format.FormatObject.SetGridColumnsViewState(strColumnsXml, matrix.GridView);
+                FormatObject.SetGridColumnsViewState(strColumnsXml, matrix.GridView);
             }
             catch (Exception exception)
             {
@@ -234,10 +234,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 gridView.Columns.Add(column);
             }
 
-            string filter = "(MATRIX_VISIBLE_KEY != 'HIDE')"; 
-            gridView.ActiveFilterString = filter;
-            gridView.OptionsView.ShowFilterPanelMode = DevExpress.XtraGrid.Views.Base.ShowFilterPanelMode.Never;
-
+            gridView.ActiveFilterString = "(MATRIX_VISIBLE_KEY != 'HIDE')";
             gridView.OptionsView.ShowFilterPanelMode = DevExpress.XtraGrid.Views.Base.ShowFilterPanelMode.Never;
             gridView.EndInit();
 
@@ -723,7 +720,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 return;
             foreach (InnerRecord innerRecord in matrix.DataSource.Data)
             {
-                InsertColumn.ColumnOperation co = OperationHandler.OperationByKey(mf.Operation.Name);
+                ColumnOperation co = OperationHandler.OperationByKey(mf.Operation.Name);
                 if (co != null)
                 {
                     object[] arg = new object[mf.Operation.ArgsList.Count];

@@ -36,7 +36,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 //registor bar items
                 if (this.matrix.MatrixObject.Option.CustomBarItems != null)
                 {
-                    BarItemLink blk = this.matrix.MenuItemHandler.BarLinkByName("templateMenu");
+                    BarItemLink blk = this.matrix.MenuItemHandler.BarLinkByName(MenuItemHandler.TEMPLATE_MENU);
                     int firstIndex = 0;
                     foreach (BarItem item in this.matrix.MatrixObject.Option.CustomBarItems)
                     {

@@ -582,7 +582,6 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
                     if (update.CustomKeys != null && update.CustomKeys.Count > 0)
                     {
-                        List<InnerRecord> records = new List<InnerRecord>();
                         List<string> keys = new List<string>();
                         List<object> keyValues = new List<object>();
                         List<object> fieldValues = new List<object>();
@@ -907,7 +906,6 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                     // 解析
                     if (update.CustomKeys != null && update.CustomKeys.Count > 0)
                     {
-                        List<InnerRecord> records = new List<InnerRecord>();
                         List<string> keys = new List<string>();
                         List<object> keyValues = new List<object>();
                         List<object> fieldValues = new List<object>();
@@ -1368,7 +1366,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
             try
             {
-                LoggerManager.Instance().GetRootLogger().Debug("Start......:" + (DateTime.Now.Ticks / 10000));
+                LoggerManager.Instance().GetRootLogger().Debug("Start......:" + (DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond));
 
                 matrix.SetFilterItemEnable(false);
 
@@ -1383,7 +1381,6 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
                 MatrixObject obj = matrix.MatrixObject;
 
-                string xml = Brivalin.Frame.Utils.XmlUtil.Serialize(obj);
 
                 switch (obj.RefreshMethod.Source.Type)
                 {
@@ -1393,10 +1390,10 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                         {
                             string[] source = obj.RefreshMethod.Source.Value.Split(new char[] { ':' });
 
-                            LoggerManager.Instance().GetRootLogger().Debug("Begin select:" + (DateTime.Now.Ticks / 10000));
+                            LoggerManager.Instance().GetRootLogger().Debug("Begin select:" + (DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond));
                             string str = InvokeUtil.InvokeWebService(source[0], source[1], new object[] { queryValues });
 
-                            LoggerManager.Instance().GetRootLogger().Debug("end   select:" + (DateTime.Now.Ticks / 10000));
+                            LoggerManager.Instance().GetRootLogger().Debug("end   select:" + (DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond));
 
                             HandleMessage(new TempMsg(obj.RefreshMethod.Source.Value, str));
                             matrix.RefreshView();
@@ -1469,7 +1466,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 isRefreshing = false;
             }
 
-            LoggerManager.Instance().GetRootLogger().Debug("end         :" + (DateTime.Now.Ticks / 10000));
+            LoggerManager.Instance().GetRootLogger().Debug("end         :" + (DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond));
 
         }
 
@@ -1494,7 +1491,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             {
                 if (rowIndex == updateRowList[index].RowIndex)
                 {
-                    if ((ot - updateRowList[index].UpdateTime) >= updateRefreshTime * 10000)
+                    if ((ot - updateRowList[index].UpdateTime) >= updateRefreshTime * TimeSpan.TicksPerMillisecond)
                     {
                         updateRowList.RemoveAt(index);
                     }

@@ -151,7 +151,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler {
                     break;
                 case MatrixSourceType.WebService:
                     string[] wstrs = dataSource.Source.Value.Split(':');
-                    string retStr = (string)InvokeUtil.InvokeWebService(wstrs[0], wstrs[1], null);
+                    string retStr = InvokeUtil.InvokeWebService(wstrs[0], wstrs[1], null);
                     XmlDocument xdocument = new XmlDocument();
                     xdocument.XmlResolver = null;
                     xdocument.LoadXml(retStr);
@@ -199,7 +199,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler {
         }
 
         private BarEditItem CreateFilterCombo (MatrixFilter filter, int index) {
-            BarItemLink refreshLink = matrix.MenuItemHandler.BarLinkByName("refreshButton"); 
+            BarItemLink refreshLink = matrix.MenuItemHandler.BarLinkByName(MenuItemHandler.REFRESH_BUTTON); 
             BarStaticItem label = new BarStaticItem();
             MatrixField field = matrix.MatrixObject.FieldByName(filter.Field);
             label.Caption = field.DisplayName + ":";
@@ -267,7 +267,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler {
                             }
                         }
                     }
-                    src = src.Replace("@" + field + "!", v);
+                    src = src.Replace(TOPIC_REPLACE_BEGIN + field + TOPIC_REPLACE_END, v);
                 }
             }
             matrix.DataHandler.RegisterMethod(src, filter.FilterMethod);

@@ -35,13 +35,12 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                         sb.Append(dt.ToString(mf.Format.FormatString, System.Globalization.DateTimeFormatInfo.InvariantInfo));
                     }
                     else
-                        sb.Append(obj != null ? System.Security.SecurityElement.Escape(obj.ToString()) : "");
+                        sb.Append(System.Security.SecurityElement.Escape(obj.ToString()));
                     sb.Append("</").Append(mf.Name).Append(">");
                 }
             }
             sb.Append("</").Append(LINE_STRING).Append(">");
-            string str = sb.ToString();
-            return str.Replace("<-", "<N_").Replace("</-", "</N_");
+            return sb.ToString().Replace("<-", "<N_").Replace("</-", "</N_");
         }
         internal String CreateSelectedRowsXml()
         {
@@ -57,8 +56,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 }
             }
             sb.Append("</").Append(this.matrix.MatrixObject.Name).Append(">");
-            string str = sb.ToString();
-            return str;
+            return sb.ToString();
         }
         internal InnerRecord[] GetSelectedRecord()
         {

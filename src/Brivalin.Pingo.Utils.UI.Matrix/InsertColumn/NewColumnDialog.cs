@@ -78,7 +78,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.InsertColumn
             }
             if (names.Length > 0)
             {
-                typeCombo.SelectedItem = MatrixValueType.Double.ToString() ?? "";
+                typeCombo.SelectedItem = MatrixValueType.Double.ToString();
             }
         }
         private void InitComboItems(InnerValueControl ivc)
@@ -92,7 +92,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.InsertColumn
         {
             InnerValueControl ivc = new InnerValueControl();
             ivc.Label = new DevExpress.XtraEditors.LabelControl();
-            ivc.Label.Text = this.valueLabel.Text.Replace("1", (this.valueControls.Count + 1).ToString() ?? "");
+            ivc.Label.Text = this.valueLabel.Text.Replace("1", (this.valueControls.Count + 1).ToString());
 
             ivc.ComboBox = new ComboBox();
             ivc.ComboBox.DropDownStyle = ComboBoxStyle.DropDownList;

@@ -1026,15 +1026,15 @@ namespace Brivalin.Pingo.Utils.UI.Matrix
             SetPanelVisible(tbiShowCdt.Checked);
         }
 
-        private void SetPanelVisible(bool p)
+        private void SetPanelVisible(bool visible)
         {
             if (matrixObject == null)
                 return;
 
-            this.pcSearchCondition.Visible = p;
-            tbiShowCdt.Checked = p;
-            matrixObject.ShowCondition = p;
-            if (p)
+            this.pcSearchCondition.Visible = visible;
+            tbiShowCdt.Checked = visible;
+            matrixObject.ShowCondition = visible;
+            if (visible)
             {
 
                 if (pcSearchCondition.Controls.Count <= 0)

@@ -36,7 +36,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         private Dictionary<DXMenuCheckItem, MatrixField> tempCheckDic;
         private Dictionary<DXMenuCheckItem, MatrixGridBand> tempBandCheckDic;
 
-        private string insertColName = null;
+        private string menuColumnName = null;
 
         public ColumnsHandler(Matrix m)
         {
@@ -240,7 +240,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
             matrixObject.Rehash();
 
-            gridView.ShowGridMenu += new GridMenuEventHandler(gridView1_ShowGridMenu);
+            gridView.ShowGridMenu += new GridMenuEventHandler(GridView_ShowGridMenu);
         }
 
         private void InitBandedGridViewColumns(MatrixObject matrixObject)
@@ -354,7 +354,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
             matrixObject.Rehash();
 
-            gridView.ShowGridMenu += new GridMenuEventHandler(gridView1_ShowGridMenu);
+            gridView.ShowGridMenu += new GridMenuEventHandler(GridView_ShowGridMenu);
         }
 
         internal void InitColumns()
@@ -383,7 +383,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             }
         }
 
-        void gridView1_ShowGridMenu(object sender, GridMenuEventArgs e)
+        void GridView_ShowGridMenu(object sender, GridMenuEventArgs e)
         {
             MatrixObject matrixObject = matrix.MatrixObject;
 
@@ -500,9 +500,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 columnMenu.Items.Add(menuItem);
 
                 if (columnMenu.Column != null)
-                    insertColName = columnMenu.Column.FieldName;
+                    menuColumnName = columnMenu.Column.FieldName;
                 else
-                    insertColName = null;
+                    menuColumnName = null;
             }
         }
 
@@ -513,9 +513,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
         private void GroupByColumn_Click(object sender, EventArgs e)
         {
-            if (insertColName != null)
+            if (menuColumnName != null)
             {
-                gridColumnDic[insertColName].Group();
+                gridColumnDic[menuColumnName].Group();
                 matrix.GridView.ExpandAllGroups();
             }
         }
@@ -565,9 +565,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
         void HideColumn_Click(object sender, EventArgs e)
         {
-            if (insertColName != null)
+            if (menuColumnName != null)
             {
-                MatrixField matrixField = matrix.MatrixObject.FieldByName(insertColName);
+                MatrixField matrixField = matrix.MatrixObject.FieldByName(menuColumnName);
                 if (matrixField != null)
                 {
                     SetColumnVisible(matrixField, false);
@@ -577,9 +577,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
         void ClearColSort_Click(object sender, EventArgs e)
         {
-            if (insertColName != null)
+            if (menuColumnName != null)
             {
-                gridColumnDic[insertColName].SortOrder = DevExpress.Data.ColumnSortOrder.None;
+                gridColumnDic[menuColumnName].SortOrder = DevExpress.Data.ColumnSortOrder.None;
             }
         }
 
@@ -590,20 +590,20 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
         void BestFit_Click(object sender, EventArgs e)
         {
-            if (insertColName != null)
+            if (menuColumnName != null)
             {
-                gridColumnDic[insertColName].BestFit();
+                gridColumnDic[menuColumnName].BestFit();
             }
         }
 
         void FreezeL_Click(object sender, EventArgs e)
         {
-            if (insertColName != null)
+            if (menuColumnName != null)
             {
-                if (gridColumnDic[insertColName].Fixed == FixedStyle.Left)
-                    gridColumnDic[insertColName].Fixed = FixedStyle.None;
+                if (gridColumnDic[menuColumnName].Fixed == FixedStyle.Left)
+                    gridColumnDic[menuColumnName].Fixed = FixedStyle.None;
                 else
-                    gridColumnDic[insertColName].Fixed = FixedStyle.Left;
+                    gridColumnDic[menuColumnName].Fixed = FixedStyle.Left;
             }
         }
 
@@ -615,12 +615,12 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
 
         void FreezeR_Click(object sender, EventArgs e)
         {
-            if (insertColName != null)
+            if (menuColumnName != null)
             {
-                if (gridColumnDic[insertColName].Fixed == FixedStyle.Right)
-                    gridColumnDic[insertColName].Fixed = FixedStyle.None;
+                if (gridColumnDic[menuColumnName].Fixed == FixedStyle.Right)
+                    gridColumnDic[menuColumnName].Fixed = FixedStyle.None;
                 else
-                    gridColumnDic[insertColName].Fixed = FixedStyle.Right;
+                    gridColumnDic[menuColumnName].Fixed = FixedStyle.Right;
             }
         }
 
@@ -643,9 +643,9 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
                 MatrixField mf = dialog.Argument;
 
                 int index = matrixObject.Fields.Count;
-                if (insertColName != null)
+                if (menuColumnName != null)
                 {
-                    MatrixField beforeMF = matrixObject.FieldByName(insertColName);
+                    MatrixField beforeMF = matrixObject.FieldByName(menuColumnName);
                     index = matrixObject.Fields.IndexOf(beforeMF);
                 }
 
@@ -685,7 +685,7 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             column.Caption = mf.DisplayName;
             column.FieldName = mf.Name;
             gridColumnDic.Add(mf.Name, column);
-            BandedGridColumn clicked = insertColName == null ? null : gridColumnDic[insertColName] as BandedGridColumn;
+            BandedGridColumn clicked = menuColumnName == null ? null : gridColumnDic[menuColumnName] as BandedGridColumn;
             if (clicked != null && clicked.OwnerBand != null)
                 clicked.OwnerBand.Columns.Add((BandedGridColumn)column);
             column.AppearanceHeader.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Center;

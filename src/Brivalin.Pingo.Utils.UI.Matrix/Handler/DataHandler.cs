@@ -1484,14 +1484,14 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
         {
             // 需要判断那些数据更新
             bool update = false;
-            long ot = DateTime.Now.Ticks;
+            long now = DateTime.Now.Ticks;
             int rowIndex = matrix.GridView.GetDataSourceRowIndex(e.RowHandle);
 
             for (int index = updateRowList.Count - 1; index >= 0; index--)
             {
                 if (rowIndex == updateRowList[index].RowIndex)
                 {
-                    if ((ot - updateRowList[index].UpdateTime) >= updateRefreshTime * TimeSpan.TicksPerMillisecond)
+                    if ((now - updateRowList[index].UpdateTime) >= updateRefreshTime * TimeSpan.TicksPerMillisecond)
                     {
                         updateRowList.RemoveAt(index);
                     }

@@ -549,12 +549,12 @@ namespace Brivalin.Pingo.Utils.UI.Matrix.Handler
             }
         }
 
-        private void SetColumnVisible(MatrixGridBand matrixField, Boolean b)
+        private void SetColumnVisible(MatrixGridBand matrixGridBand, Boolean b)
         {
-            matrixField.Visible = b;
-            if (gridBandDic.ContainsKey(matrixField.Name))
+            matrixGridBand.Visible = b;
+            if (gridBandDic.ContainsKey(matrixGridBand.Name))
             {
-                gridBandDic[matrixField.Name].Visible = b;
+                gridBandDic[matrixGridBand.Name].Visible = b;
             }
         }
 
